@@ -82,9 +82,38 @@ namespace SDK
                 cmd.CommandText = sql;
                 int iLockCardList = cmd.ExecuteNonQuery();
 
+                sql = "CREATE TABLE IF NOT EXISTS [ReadCardInfos] (" +
+                    "[ID] INTEGER PRIMARY KEY, " +
+                    "[XJH] NVARCHAR(50), " +
+                    "[XJZH] NVARCHAR(20), " +
+                    "[XM] NVARCHAR(30), " +
+                    "[XXMC] NVARCHAR(50), " +
+                    "[PhyCardNo] VARCHAR(15)," +
+                    "[CardTime] DATETIME," +
+                    "[ZJLX] NCHAR(2)," +
+                     "[CSRQ] NVARCHAR(30)," +
+                     "[XJDM] NVARCHAR(50)," +
+                     "[XBM] NCHAR(2)," +
+                     "[MZ] NVARCHAR(50)," +
+                     "[GJDQ] NVARCHAR(50)," +
+                     "[XD] NVARCHAR(5)," +
+                     "[XX] NVARCHAR(5)," +
+                     "[JHRXM] NVARCHAR(50)," +
+                     "[JHRLX] NVARCHAR(50)," +
+                     "[JHRDH] NVARCHAR(50)," +
+                     "[IsBlackCard] INT," +
+                    "[PlaceName] NVARCHAR(100)," +
+                    "[PlaceCode] NVARCHAR(50), " +
+                    "[CARD_ID] NVARCHAR(50), " +
+                    "[ISSUE_SN] NVARCHAR(50), " +
+                    "[State] INT, " +
+                    "[CreateTime] DATETIME);";
+                cmd.CommandText = sql;
+                int iReadCardInfos = cmd.ExecuteNonQuery();
+
                 // SQLite has no "ADD COLUMN IF NOT EXISTS". If ReadCardInfos already has the
-                // column, or the table does not exist, this ALTER throws. The catch then returns
-                // -1 and skips the remaining ALTERs and the DoorCardEvent CREATE below.
+                // column, this ALTER throws. The catch then returns -1 and skips the remaining
+                // ALTERs and the DoorCardEvent CREATE below.
                 sql = "alter table ReadCardInfos add " +
                "[LicenseCode] NVARCHAR(100);";
                 cmd.CommandText = sql;
@@ -736,7 +765,7 @@ namespace SDK
                 parameters[31].Value = model.CAPPID;
                 parameters[32].Value = model.CFEAT;
                 parameters[33].Value = model.CDATE;
-                parameters[34].Value = model.CTYPE;
+                parameters[34].Value = model.CTIME;
                 parameters[35].Value = model.WorkType;
                 parameters[36].Value = model.ReadCardMode;
                 parameters[37].Value = model.LicenseCode;

@@ -7,6 +7,7 @@ using System.Timers;
 using System.Management;
 using System.Net;
 using System.Net.Sockets;
+using System.Net.NetworkInformation;
 using System.Threading;
 using System.Configuration;
 using System.Data;
@@ -157,12 +158,20 @@ namespace SDK
                 IPstr += addressList[i].ToString() + "|";
             }
 
-            ManagementClass mc;
-            mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            ManagementObjectCollection moc = mc.GetInstances();
-            foreach (ManagementObject mo in moc)
+            try
             {
-                if (mo["IPEnabled"].ToString() == "True") Macstr = mo["MacAddress"].ToString();
+                ManagementClass mc;
+                mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementObjectCollection moc = mc.GetInstances();
+                foreach (ManagementObject mo in moc)
+                {
+                    if (mo["IPEnabled"].ToString() == "True") Macstr = mo["MacAddress"].ToString();
+                }
+            }
+            catch (Exception)//没有WMI时取第一个启用的非回环网卡
+            {
+                NetworkInterface ni = NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback);
+                if (ni != null) Macstr = string.Join(":", ni.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2")));
             }
         }
         /// <summary>
@@ -350,19 +359,19 @@ namespace SDK
         /// </summary>
         private void StartUploadLockCardInfo()
         {
-            thread_UploadReadCardInfo = new Thread(new ThreadStart(UploadLockCardInfo));
+            thread_UploadReadCardInfo = new Thread(new ThreadStart(() => UploadLockCardInfo()));
             thread_UploadReadCardInfo.Start();
             thread_UploadReadCardInfo.IsBackground = true;
         }
 
         /// <summary>
-        /// 上传锁卡数据到数据中心库
+        /// 上传锁卡数据到数据中心库，返回上传成功条数
         /// </summary>
-        private void UploadLockCardInfo()
+        private int UploadLockCardInfo()
         {
+            int count = 0;
             try
             {
-                int count = 0;
                 DataSet lockcardList = rCommond.GetAllLockCardList();
                 if (lockcardList != null && lockcardList.Tables[0].Rows.Count > 0)
                 {
@@ -441,6 +450,7 @@ namespace SDK
             {
                 rCommond.InserSDKLog("从本地库上传锁卡数据到中心库", "异常信息:" + ex.Message, IPstr, Macstr, keys[4]);
             }
+            return count;
         }
 
         /// <summary>
@@ -494,11 +504,11 @@ namespace SDK
         /// </summary>
         private void UploadDoorCardEventInfo()
         {
-            JSONHelper jsHelper_2 = new JSONHelper();
             while (true)
             {
                 try
                 {
+                    JSONHelper jsHelper_2 = new JSONHelper();
                     DataSet doorcardevent = rCommond.GetAllDoorCardEventList(1);
                     if (doorcardevent != null && doorcardevent.Tables[0].Rows.Count > 0)
                     {
@@ -565,12 +575,12 @@ namespace SDK
             {
                 try
                 {
-                    JSONHelper jsHelper_3 = new JSONHelper();
                     DataSet workcardevent = rCommond.GetAllWorkCardList();
                     if (workcardevent != null && workcardevent.Tables[0].Rows.Count > 0)
                     {
                         foreach (DataRow dr_3 in workcardevent.Tables[0].Rows)
                         {
+                            JSONHelper jsHelper_3 = new JSONHelper();
                             jsHelper_3.AddItem("PosID", dr_3["PosID"].ToString());
                             jsHelper_3.AddItem("SIMID", dr_3["SIMID"].ToString());
                             jsHelper_3.AddItem("SubID", dr_3["SubID"].ToString());
@@ -1002,11 +1012,11 @@ namespace SDK
                         common.WriteLog("(上传消费数据)参数是:" + arrayRecive[1] + "返回值是：" + strReciveMsg);
                         break;
                     case "3001":
-                        strReciveMsg = "3001|aa";
+                        strReciveMsg = "3001|" + DataCenterClient.ElecRegistration("YOUR_SERVICE_KEY", arrayRecive[1]);
                         common.WriteLog("(电子学生注册)参数是:" + arrayRecive[1] + "返回值是：" + strReciveMsg);
                         break;
                     case "4001":
-                        strReciveMsg = "4001|bb";
+                        strReciveMsg = "4001|" + UploadLockCardInfo();
                         common.WriteLog("(上传锁卡名单)参数是:" + arrayRecive[1] + "返回值是：" + strReciveMsg);
                         break;
                     case "5001":

@@ -15,6 +15,7 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Net.Sockets;
+using Securitys;
 
 namespace SDK
 {
