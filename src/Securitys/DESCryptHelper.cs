@@ -5,7 +5,7 @@ using System.Text;
 namespace Securitys
 {
     /// <summary>
-    /// 数据加解密：数据用新生成的DES密钥加密，DES密钥再用RSA公钥加密。
+    /// 数据加解密：数据用新生成的DES密钥加密，DES密钥再用RSA公钥加密(OAEP，密钥不对时解密出错)。
     /// 返回数组：[0] RSA加密后的DES密钥和向量，[1] DES加密后的数据，均为Base64。
     /// </summary>
     public class DESCryptHelper
@@ -24,7 +24,7 @@ namespace Securitys
                 Buffer.BlockCopy(des.IV, 0, keyIV, 8, 8);
                 byte[] plain = Encoding.UTF8.GetBytes(data);
                 byte[] cipher = des.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
-                return new string[] { Convert.ToBase64String(rsa.Encrypt(keyIV, false)), Convert.ToBase64String(cipher) };
+                return new string[] { Convert.ToBase64String(rsa.Encrypt(keyIV, true)), Convert.ToBase64String(cipher) };
             }
         }
 
@@ -37,7 +37,7 @@ namespace Securitys
             using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
             {
                 rsa.FromXmlString(privateKey);
-                byte[] keyIV = rsa.Decrypt(Convert.FromBase64String(data[0]), false);
+                byte[] keyIV = rsa.Decrypt(Convert.FromBase64String(data[0]), true);
                 byte[] key = new byte[8];
                 byte[] iv = new byte[8];
                 Buffer.BlockCopy(keyIV, 0, key, 0, 8);

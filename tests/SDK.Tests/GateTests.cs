@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Data;
+using System.Data.SQLite;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -90,7 +91,7 @@ namespace SDK.Tests
             {
                 Common.StuInfo_Info = Common.StuInfo_JHR = "1";
             }
-            DataRow[] rows = ProgramFixture.Query("select * from DC_WorkCardEvent where PhyCardNo in ('AABBCCDD','11223344') order by PhyCardNo").Rows.Cast<DataRow>().ToArray();
+            DataRow[] rows = ProgramFixture.Query("select * from DC_WorkCardEvent where PhyCardNo in (@First,@Second) order by PhyCardNo", new SQLiteParameter("@First", "AABBCCDD"), new SQLiteParameter("@Second", "11223344")).Rows.Cast<DataRow>().ToArray();
             Assert.Equal(2, rows.Length);
             Assert.Equal(new object[] { "张三", "第一中学", "李四", "13800000000000000000", "083000", "20200901", "01" },
                 new[] { rows[0]["XM"], rows[0]["XXMC"], rows[0]["JHRXM"], rows[0]["JHRDH"], rows[0]["CTIME"], rows[0]["CDATE"], rows[0]["CTYPE"] });

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -55,7 +56,7 @@ namespace SDK.Tests
             {
                 program.SetAccess(1, 1, 1);
             }
-            DataRow read = ProgramFixture.Query("select * from ReadCardInfos where PhyCardNo='12345678'").Rows.Cast<DataRow>().Last();
+            DataRow read = ProgramFixture.Query("select * from ReadCardInfos where PhyCardNo=@Card", new SQLiteParameter("@Card", "12345678")).Rows.Cast<DataRow>().Last();
             Assert.Equal("校门", read["PlaceName"]);
             Assert.Equal("PSAM0001", read["PSAMCardNo"]);
             Assert.Equal("880001", read["ReadPosSN"]);
@@ -67,7 +68,7 @@ namespace SDK.Tests
         {
             PutCard(100003);
             Assert.Equal("5001|2|C0001" + new string('|', 16) + "2020-09-01 08:30:00|186A3|1|ff|", program.Send("5001|2|LIC0001|1|10|校门|P01|ff|"));
-            DataRow locked = ProgramFixture.Query("select * from LockCardList where PhyCardNo='186A3'").Rows.Cast<DataRow>().Single();
+            DataRow locked = ProgramFixture.Query("select * from LockCardList where PhyCardNo=@Card", new SQLiteParameter("@Card", "186A3")).Rows.Cast<DataRow>().Single();
             Assert.Equal("张三", locked["XM"]);
             Assert.Equal("5001|2|读卡失败,返回值:3|ff|", program.Send("5001|2|LIC0001|1|10|校门|P01|ff|"));
         }

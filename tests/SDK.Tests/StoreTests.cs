@@ -74,7 +74,7 @@ namespace SDK.Tests
                     new SQLiteParameter("@State", state), new SQLiteParameter("@Time", DateTime.Now.AddDays(days)), new SQLiteParameter("@Card", card));
             }
             store.DeleteOldData();
-            string[] left = ProgramFixture.Query("select PhyCardNo from LockCardList where PhyCardNo in ('OLD-SENT','OLD-UNSENT','NEW-SENT') order by PhyCardNo").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+            string[] left = ProgramFixture.Query("select PhyCardNo from LockCardList where PhyCardNo like @Cards order by PhyCardNo", new SQLiteParameter("@Cards", "%SENT")).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
             Assert.Equal(new[] { "NEW-SENT", "OLD-UNSENT" }, left);
         }
     }
