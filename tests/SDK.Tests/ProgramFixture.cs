@@ -33,8 +33,6 @@ namespace SDK.Tests
         public static readonly Encoding GB2312 = Encoding.GetEncoding("GB2312");
         public readonly string Dir = Application.StartupPath;
         public readonly string DataFolder, CardFile;
-        public readonly RSACryptoServiceProvider Licence = new RSACryptoServiceProvider(1024);
-        public readonly RSACryptoServiceProvider Center = new RSACryptoServiceProvider(1024);
         public SDKForm Form;
         readonly ServiceHost dataCenter, classBoard;
 
@@ -46,21 +44,22 @@ namespace SDK.Tests
             CardFile = Path.Combine(Dir, "card.txt");
             Environment.SetEnvironmentVariable("MGT_CARD_FILE", CardFile);
 
+            RSACryptoServiceProvider licence = new RSACryptoServiceProvider(1024), center = new RSACryptoServiceProvider(1024);
             DataFolder = Path.Combine(Dir, "datacenter");
             if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
             Directory.CreateDirectory(DataFolder);
             File.WriteAllText(Path.Combine(DataFolder, "blacklist.txt"), "100001,第一中学,S001\n100002,第一中学,S001\n100003,第二中学,S002\n");
             File.WriteAllText(Path.Combine(DataFolder, "whitelist.txt"), "200001,第一中学,S001\n200002,第一中学,S001\n200003,第二中学,S002\n");
             File.WriteAllText(Path.Combine(DataFolder, "psam.txt"), "PSAM0001,123456,2\n");
-            File.WriteAllText(Path.Combine(DataFolder, "licence_public.xml"), Licence.ToXmlString(false));
-            File.WriteAllText(Path.Combine(DataFolder, "datacenter_private.xml"), Center.ToXmlString(true));
+            File.WriteAllText(Path.Combine(DataFolder, "licence_public.xml"), licence.ToXmlString(false));
+            File.WriteAllText(Path.Combine(DataFolder, "datacenter_private.xml"), center.ToXmlString(true));
             dataCenter = DataCenterService.Host(DataFolder);
             classBoard = new ServiceHost(typeof(WCFService1));
             classBoard.Open();
 
             Common.LicenceCode = Code;
-            Common.LicencePrivetyKey = Licence.ToXmlString(true);
-            Common.LicencePublicKey = Center.ToXmlString(false);
+            Common.LicencePrivetyKey = licence.ToXmlString(true);
+            Common.LicencePublicKey = center.ToXmlString(false);
             Common.StuInfo_Info = Common.StuInfo_XX = Common.StuInfo_JHR = "1";
             Common.SDKVersion = new Common().GetFileVersionInfo();
 
