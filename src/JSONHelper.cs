@@ -23,9 +23,8 @@ public class JSONHelper
     /// <param name="value"></param>
     public void AddItem(string name,string value)
     {
-        // Names and values are inserted without escaping, so a quote or backslash in either
-        // produces invalid JSON.
-        this.arrData.Add("\"" + name + "\":\"" + value + "\"");
+        // A backslash or quote in a name or value is escaped, so the text stays valid JSON.
+        this.arrData.Add("\"" + name.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\":\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
     }
     public void AddItemNew(string name,string value)
     {

@@ -29,9 +29,9 @@ namespace SDK
         {
             // Every statement runs in order on one command. The first exception skips all later
             // statements, and the method returns -1.
+            SQLiteCommand cmd = new SQLiteCommand();
             try
             {
-                SQLiteCommand cmd = new SQLiteCommand();
                 cmd.Connection = _helper.Getconn();
                 cmd.Connection.Open();
                 string sql = "CREATE TABLE IF NOT EXISTS [BlackCardList] (" +
@@ -111,26 +111,24 @@ namespace SDK
                 cmd.CommandText = sql;
                 int iReadCardInfos = cmd.ExecuteNonQuery();
 
-                // SQLite has no "ADD COLUMN IF NOT EXISTS". If ReadCardInfos already has the
-                // column, this ALTER throws. The catch then returns -1 and skips the remaining
-                // ALTERs and the DoorCardEvent CREATE below.
+                // SQLite has no "ADD COLUMN IF NOT EXISTS": an ALTER for a column that
+                // ReadCardInfos already has fails with "duplicate column name", which is passed
+                // over so that the later ALTERs and the DoorCardEvent CREATE still run.
                 sql = "alter table ReadCardInfos add " +
                "[LicenseCode] NVARCHAR(100);";
                 cmd.CommandText = sql;
-                int iLicenseCode = cmd.ExecuteNonQuery();
+                try { int iLicenseCode = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
                 sql = "alter table ReadCardInfos add " +
                    "[ReadPosSN] NVARCHAR(50);";
                 cmd.CommandText = sql;
-                int iReadPosSN = cmd.ExecuteNonQuery();
+                try { int iReadPosSN = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
                 sql = "alter table ReadCardInfos add " +
                    "[PSAMCardNo] NVARCHAR(50);";
                 cmd.CommandText = sql;
-                int iPSAMCardNo = cmd.ExecuteNonQuery();
+                try { int iPSAMCardNo = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
-                  // This CREATE runs only if all three ALTERs above succeed. A second call
-                  // therefore does not reach it once the columns exist.
                   sql = "CREATE TABLE IF NOT EXISTS [DoorCardEvent] (" +
                     "[DoorCardEventID] [int]," +
                     "[XJH] [varchar](20)," +
@@ -169,6 +167,10 @@ namespace SDK
             {
                 return -1;
             }
+            finally
+            {
+                cmd.Connection?.Close();
+            }
             return 0;
         }
         /// <summary>
@@ -176,12 +178,11 @@ namespace SDK
         /// </summary>
         public int CreateTbVersion6()
         {
-            // Same pattern as CreateTb. The ALTER below throws when SDKVersion already exists, so
-            // -1 is returned once the upgrade has been applied. The CREATE before it is
-            // unaffected.
+            // Same pattern as CreateTb, and as there an SDKVersion column that already exists is
+            // passed over.
+            SQLiteCommand cmd = new SQLiteCommand();
             try
             {
-                SQLiteCommand cmd = new SQLiteCommand();
                 cmd.Connection = _helper.Getconn();
                 cmd.Connection.Open();
                 // WorkCardEventID has no key or autoincrement. InsertDC_WorkCardEventInfo fills it
@@ -235,12 +236,16 @@ namespace SDK
                 sql = "alter table ReadCardInfos add " +
                "[SDKVersion] NVARCHAR(20);";
                 cmd.CommandText = sql;
-                int iSDKVersion = cmd.ExecuteNonQuery();
+                try { int iSDKVersion = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
             }
             catch (Exception ex)
             {
                 return -1;
+            }
+            finally
+            {
+                cmd.Connection?.Close();
             }
             return 0;
         }
@@ -603,6 +608,10 @@ namespace SDK
                     // Rethrown so the outer catch records the failure in SDKLogInfo.
                     throw;
                 }
+                finally
+                {
+                    cnn.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -948,13 +957,14 @@ namespace SDK
         /// </summary>
         public void DeleteOldData()
         {
+            SQLiteConnection cnn = null;
             try
             {
                 // The cutoff is the last second of yesterday, built as text. Example: on day 15 of
                 // month 3 it ends in "-03-14 23:59:59". Month and day are padded to two digits so
                 // the comparison works as text.
                 string strTime = System.DateTime.Now.Year + "-" + System.DateTime.Now.Month.ToString().PadLeft(2, '0') + "-" + (System.DateTime.Now.Day - 1).ToString().PadLeft(2, '0') + " 23:59:59";
-                SQLiteConnection cnn = _helper.Getconn();
+                cnn = _helper.Getconn();
                 cnn.Open();
                 System.Data.Common.DbCommand cmd = cnn.CreateCommand();
                 // This is a text comparison against the stored CreateTime. It orders correctly
@@ -984,6 +994,10 @@ namespace SDK
             catch (Exception ex)
             {
                 common.WriteLog("删除本地库已上传数据失败,捕获到异常:" + ex.Message);
+            }
+            finally
+            {
+                cnn?.Close();
             }
         }
         #endregion
@@ -1084,6 +1098,10 @@ namespace SDK
                     dbTrans.Rollback();
                     // Rethrown so the outer catch writes the failure to SDKLogInfo.
                     throw;
+                }
+                finally
+                {
+                    cnn.Close();
                 }
             }
             catch (Exception ex)

@@ -77,6 +77,7 @@ namespace SDK
                     if (!File.Exists(fName))
                     {
                         FileStream fs = new FileStream(fName, FileMode.Create, FileAccess.Write);
+                        fs.Close();
                         File.SetAttributes(fName, FileAttributes.Hidden);
                     }
                 }
@@ -88,6 +89,7 @@ namespace SDK
                         if (!File.Exists(fName))
                         {
                             FileStream fs = new FileStream(fName, FileMode.Create, FileAccess.Write);
+                            fs.Close();
                             File.SetAttributes(fName, FileAttributes.Hidden);
                         }
                     }
@@ -106,6 +108,7 @@ namespace SDK
                     if (!File.Exists(fName6))
                     {
                         FileStream fs = new FileStream(fName6, FileMode.Create, FileAccess.Write);
+                        fs.Close();
                         File.SetAttributes(fName6, FileAttributes.Hidden);
                     }
                 }
@@ -117,6 +120,7 @@ namespace SDK
                         if (!File.Exists(fName6))
                         {
                             FileStream fs = new FileStream(fName6, FileMode.Create, FileAccess.Write);
+                            fs.Close();
                             File.SetAttributes(fName6, FileAttributes.Hidden);
                         }
                     }
@@ -359,14 +363,15 @@ namespace SDK
         /// </summary>
         private void StartUploadLockCardInfo()
         {
-            thread_UploadReadCardInfo = new Thread(new ThreadStart(() => UploadLockCardInfo()));
+            thread_UploadReadCardInfo = new Thread(new ThreadStart(() => { while (true) { UploadLockCardInfo(); Thread.Sleep(60 * 1000); } }));
             thread_UploadReadCardInfo.Start();
             thread_UploadReadCardInfo.IsBackground = true;
         }
 
         /// <summary>
-        /// 上传锁卡数据到数据中心库，返回上传成功条数
+        /// 上传锁卡数据到数据中心库，返回上传成功条数(上传线程与4001指令不同时上传)
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private int UploadLockCardInfo()
         {
             int count = 0;
@@ -894,6 +899,7 @@ namespace SDK
                         }
 
                     }
+                    socket.Close();
 
                     Thread.Sleep(100);
                 }
@@ -1142,7 +1148,7 @@ namespace SDK
                                                 if (Int32.Parse(dtime) > Int32.Parse(PSAMCardNo))
                                                 {
                                                     strReciveMsg = strReciveMsg + "5001|2|PSAM卡超过有效期,读卡器序列号是:" + ReaderSN + "|ff|";
-                                                    break;
+                                                    continue;
                                                 }
                                             }
                                             StringBuilder strbonlySAMID = new StringBuilder();
@@ -1437,6 +1443,7 @@ namespace SDK
                         if (code == 2)
                         {
                             common.WriteLog(Reader.ToString()+"缺少SAM卡!返回code:" + code.ToString());
+                            lst.Add(Reader);
                         }
                         else if (code != 0)
                         {
@@ -1534,6 +1541,7 @@ namespace SDK
         private void timer1_Tick(object sender, EventArgs e)
         {
            btnDownLoadBlackList_OP();
+           blackcardInit();
         }
 
         private delegate void showInfoDelegate(String s); //声明委托面

@@ -10,7 +10,8 @@ namespace SDK
 {
     /// <summary>
     /// Each call opens its own connection from Getconn and closes it in finally, so no connection
-    /// is held between calls.
+    /// is held between calls; executeReader's closes with its reader, and the transaction overload
+    /// runs on the caller's.
     /// </summary>
     public class SQLiteHelper
     {
@@ -62,12 +63,7 @@ namespace SDK
             {
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand();
-                // The prefix test is case-sensitive and ignores leading whitespace, so " insert"
-                // or "Insert" falls through to StoredProcedure and fails when executed.
-                if (query.StartsWith("INSERT") || query.StartsWith("insert") || query.StartsWith("UPDATE") || query.StartsWith("update") || query.StartsWith("DELETE") || query.StartsWith("delete") || query.StartsWith("begin") || query.StartsWith("BEGIN"))//如果是删除或者是插入语句则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;//SQLite没有存储过程，所有语句都按文本执行
                 cmd.CommandText = query;
                 cmd.Connection = connection;
                 connection.Open();
@@ -100,9 +96,6 @@ namespace SDK
             try
             {
                 connection = Getconn();
-                // Unlike executeNonQuery, this always runs the text as plain SQL whatever its
-                // first keyword, so use it for statements that start with WITH, CREATE, REPLACE
-                // and similar.
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
                 cmd.CommandType = CommandType.Text;
                 connection.Open();
@@ -136,10 +129,7 @@ namespace SDK
                     // way are never spliced into the SQL.
                     connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("INSERT") || query.StartsWith("insert") || query.StartsWith("UPDATE") || query.StartsWith("update") || query.StartsWith("DELETE") || query.StartsWith("delete") || query.StartsWith("begin") || query.StartsWith("BEGIN"))//如果是删除或者是插入语句则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 // An empty params array adds nothing and leaves the command unchanged.
                 cmd.Parameters.AddRange(parameters);
                 connection.Open();
@@ -164,24 +154,25 @@ namespace SDK
         /// <param name="query"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        public int executeNonQuery(string query, SQLiteConnection con, SQLiteTransaction TransactionObj, params SqlParameter[] parameters)
+        public int executeNonQuery(string query, SQLiteConnection con, SQLiteTransaction TransactionObj, params SQLiteParameter[] parameters)
         {
             int result = 0;
             SQLiteConnection connection = null;
+            bool opened = false;
             try
             {
                 connection = con;
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                // This list has no "begin" prefix, unlike the other overloads, so a statement
-                // starting with BEGIN is sent as a stored procedure.
-                if (query.StartsWith("INSERT") || query.StartsWith("insert") || query.StartsWith("UPDATE") || query.StartsWith("update") || query.StartsWith("DELETE") || query.StartsWith("delete"))//如果是删除或者是插入语句则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddRange(parameters);
-                // The passed connection is opened and then closed in finally, so it must arrive
-                // closed and cannot be reused for a second statement in the same transaction.
-                connection.Open();
+                // The caller's connection carries its transaction: it is opened here only if it
+                // arrives closed, and only then closed in finally, so further statements of the
+                // same transaction can follow on it.
+                if (connection.State != ConnectionState.Open)
+                {
+                    connection.Open();
+                    opened = true;
+                }
                 cmd.Transaction = TransactionObj;
                 result = cmd.ExecuteNonQuery();
                 cmd.Parameters.Clear();
@@ -193,7 +184,7 @@ namespace SDK
             finally
             {
               
-                if (connection.State == ConnectionState.Open)
+                if (opened && connection.State == ConnectionState.Open)
                     connection.Close();
             }
             return result;
@@ -212,10 +203,7 @@ namespace SDK
 
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("SELECT") || query.StartsWith("select"))//如果是删除或是插入则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 SQLiteDataAdapter sda = new SQLiteDataAdapter();
                 sda.SelectCommand = cmd;
                 ds = new DataSet();
@@ -248,10 +236,7 @@ namespace SDK
             {
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("SELECT") || query.StartsWith("select"))//如果是删除或是插入则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddRange(parameters);
                 SQLiteDataAdapter sda = new SQLiteDataAdapter();
                 sda.SelectCommand = cmd;
@@ -278,7 +263,7 @@ namespace SDK
         /// <param name="query"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataSet executeDataSet(string query, params SqlParameter[] parameters)
+        public DataSet executeDataSet(string query, params SQLiteParameter[] parameters)
         {
             DataSet ds;
             SQLiteConnection connection = null;
@@ -286,10 +271,7 @@ namespace SDK
             {
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("SELECT") || query.StartsWith("select"))//如果是删除或是插入则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddRange(parameters);
                 SQLiteDataAdapter sda = new SQLiteDataAdapter();
                 sda.SelectCommand = cmd;
@@ -315,23 +297,19 @@ namespace SDK
         /// <param name="query"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        public SQLiteDataReader executeReader(string query, params SqlParameter[] parameters)
+        public SQLiteDataReader executeReader(string query, params SQLiteParameter[] parameters)
         {
             SQLiteConnection connection = null;
-            SQLiteDataReader ds;
+            SQLiteDataReader ds = null;
             try
             {
                 connection = Getconn(); 
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("SELECT") || query.StartsWith("select"))//如果是删除或是插入则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddRange(parameters);
                 connection.Open();
-                // The reader is returned after finally has closed its connection, so reading from
-                // it fails; it only works if it is read inside this method.
-                ds = cmd.ExecuteReader();
+                // The connection stays open for the returned reader; closing the reader closes it.
+                ds = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 cmd.Parameters.Clear();
             }
             catch (Exception e)
@@ -341,7 +319,7 @@ namespace SDK
             finally
             {
                
-                if (connection.State == ConnectionState.Open)
+                if (ds == null && connection.State == ConnectionState.Open)
                     connection.Close();
             }
             return ds;
@@ -349,18 +327,15 @@ namespace SDK
         public SQLiteDataReader executeReader(string query)
         {
             SQLiteConnection connection = null;
-            SQLiteDataReader ds;
+            SQLiteDataReader ds = null;
             try
             {
              
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                if (query.StartsWith("SELECT") || query.StartsWith("select"))//如果是删除或是插入则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 connection.Open();
-                ds = cmd.ExecuteReader();
+                ds = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 // This overload never adds parameters, so clearing them has no effect.
                 cmd.Parameters.Clear();
             }
@@ -371,7 +346,7 @@ namespace SDK
             finally
             {
                
-                if (connection.State == ConnectionState.Open)
+                if (ds == null && connection.State == ConnectionState.Open)
                     connection.Close();
             }
             return ds;
@@ -391,9 +366,8 @@ namespace SDK
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(cmdText, connection);
                 connection.Open();
-                // ExecuteScalar returns null when the query yields no rows, so ToString throws; a
-                // NULL first column comes back as DBNull and gives an empty string.
-                cmdname = cmd.ExecuteScalar().ToString();
+                // No row (null) and a NULL first column (DBNull) both give an empty string.
+                cmdname = Convert.ToString(cmd.ExecuteScalar());
                 cmd.Parameters.Clear();
             }
             catch (Exception e)
@@ -415,7 +389,7 @@ namespace SDK
         /// <param name="query"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        public string executeScalar(string query, params SqlParameter[] parameters)
+        public string executeScalar(string query, params SQLiteParameter[] parameters)
         {
             SQLiteConnection connection = null;
             string cmdname;
@@ -424,15 +398,10 @@ namespace SDK
               
                 connection = Getconn();
                 SQLiteCommand cmd = new SQLiteCommand(query, connection);
-                // This overload also treats INSERT, UPDATE and DELETE as text, so it can return a
-                // value from a statement that modifies rows.
-                if (query.StartsWith("INSERT") || query.StartsWith("insert") || query.StartsWith("SELECT") || query.StartsWith("select") || query.StartsWith("UPDATE") || query.StartsWith("update") || query.StartsWith("DELETE") || query.StartsWith("delete"))//如果是删除或者是插入语句则执行查询命令
-                    cmd.CommandType = CommandType.Text;
-                else//否则则默认为存储过程
-                    cmd.CommandType = CommandType.StoredProcedure;
+                cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddRange(parameters);
                 connection.Open();
-                cmdname = cmd.ExecuteScalar().ToString();
+                cmdname = Convert.ToString(cmd.ExecuteScalar());
                 cmd.Parameters.Clear();
             }
             catch (Exception e)

@@ -407,281 +407,290 @@ namespace SDK
                     string[] Events = pPlayRec.Split('|');
                     for (int i = 0; i < Events.Length; i++)
                     {
-                        DC_WorkCardEvent detail = new DC_WorkCardEvent();//交易记录表的实体      
-
-                        string[] data = Events[i].Split(',');
-                        detail.State = 0;
-                        detail.PosID = data[0].ToString();
-                        detail.SIMID = data[1].ToString();
-                        detail.SubID = data[2].ToString();
-                        detail.EventType = int.Parse(data[3].ToString());
-                        detail.PhyCardNo = data[4].ToString();
-                        string evettime = data[5].ToString();
-                        string resulttime = evettime.Substring(0, 4) + "-" + evettime.Substring(4, 2) + "-" + evettime.Substring(6, 2) + " " + evettime.Substring(8, 2) + ":" + evettime.Substring(10, 2) + ":" + evettime.Substring(12, 2);
-                        detail.EventTime = Convert.ToDateTime(resulttime);
-                        string XJH = data[6].ToString();
-                        int WorkType = Convert.ToInt32(data[7].ToString());
-                        detail.WorkType = WorkType.ToString();
-                        int ReadCardMode = int.Parse(data[8].ToString());
-                        detail.ReadCardMode = ReadCardMode.ToString();
-                        if (ReadCardMode != 0) //物理证件
+                        try
                         {
-                            sIssueInfo issueInfo = (sIssueInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(pIssueFile, typeof(sIssueInfo));
-                            sF05 F05 = (sF05)System.Runtime.InteropServices.Marshal.PtrToStructure(pF05File, typeof(sF05));
-                            sF06 F06 = (sF06)System.Runtime.InteropServices.Marshal.PtrToStructure(pF06File, typeof(sF06));
-                            string CTYPE = BitConverter.ToString(issueInfo.strCtype);
-                            string CVER = BitConverter.ToString(issueInfo.strCVersion);
-                            string CITYID = System.Text.Encoding.Default.GetString(issueInfo.strCityID);//卡发行城市代码 城市代码表
-                            string CISSSN = ToHexString(issueInfo.strISSSN, 4);//发行商代码 高字节在前
-                            string CUID = ToHexString(issueInfo.strUID, 4);//发行商卡序号
-                            string CAPPID = ToHexString(issueInfo.strAPPID, 4);//应用类型
-                            string CFEAT = ToHexString(issueInfo.strFEAT, 2);//卡特征码
-                            string CDATE = System.Text.Encoding.ASCII.GetString(issueInfo.strIDATE);//发行日期
-                            string CTIME = System.Text.Encoding.ASCII.GetString(issueInfo.strTIME);//流水号
-                            string sFileType = BitConverter.ToString(F05.sFileType);//文件类型
-                            string sFileVer = BitConverter.ToString(F05.sFileVer);//文件版本号                                                           
-                            if (XJH == "")
+                            DC_WorkCardEvent detail = new DC_WorkCardEvent();//交易记录表的实体      
+
+                            string[] data = Events[i].Split(',');
+                            detail.State = 0;
+                            detail.PosID = data[0].ToString();
+                            detail.SIMID = data[1].ToString();
+                            detail.SubID = data[2].ToString();
+                            detail.EventType = int.Parse(data[3].ToString());
+                            detail.PhyCardNo = data[4].ToString();
+                            string evettime = data[5].ToString();
+                            string resulttime = evettime.Substring(0, 4) + "-" + evettime.Substring(4, 2) + "-" + evettime.Substring(6, 2) + " " + evettime.Substring(8, 2) + ":" + evettime.Substring(10, 2) + ":" + evettime.Substring(12, 2);
+                            detail.EventTime = Convert.ToDateTime(resulttime);
+                            string XJH = data[6].ToString();
+                            int WorkType = Convert.ToInt32(data[7].ToString());
+                            detail.WorkType = WorkType.ToString();
+                            int ReadCardMode = int.Parse(data[8].ToString());
+                            detail.ReadCardMode = ReadCardMode.ToString();
+                            if (ReadCardMode != 0) //物理证件
                             {
-                                XJH = System.Text.Encoding.Default.GetString(F05.sHSTUID);
-                            }
-                            byte[] bytename = F05.sHName;
-                            int namelen = 0;
-                            for (int k = 0; k < bytename.Length; k++)
-                            {
-                                if ((bytename[k] == 0xFF) && (bytename[k + 1] == 0xFF) && (bytename[bytename.Length - 1] == 0xFF))//当前一个字节是0xFF，当前字节的下一个字节是0xFF，并且最后一个字节为0xFF
+                                sIssueInfo issueInfo = (sIssueInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(pIssueFile, typeof(sIssueInfo));
+                                sF05 F05 = (sF05)System.Runtime.InteropServices.Marshal.PtrToStructure(pF05File, typeof(sF05));
+                                sF06 F06 = (sF06)System.Runtime.InteropServices.Marshal.PtrToStructure(pF06File, typeof(sF06));
+                                string CTYPE = BitConverter.ToString(issueInfo.strCtype);
+                                string CVER = BitConverter.ToString(issueInfo.strCVersion);
+                                string CITYID = System.Text.Encoding.Default.GetString(issueInfo.strCityID);//卡发行城市代码 城市代码表
+                                string CISSSN = ToHexString(issueInfo.strISSSN, 4);//发行商代码 高字节在前
+                                string CUID = ToHexString(issueInfo.strUID, 4);//发行商卡序号
+                                string CAPPID = ToHexString(issueInfo.strAPPID, 4);//应用类型
+                                string CFEAT = ToHexString(issueInfo.strFEAT, 2);//卡特征码
+                                string CDATE = System.Text.Encoding.ASCII.GetString(issueInfo.strIDATE);//发行日期
+                                string CTIME = System.Text.Encoding.ASCII.GetString(issueInfo.strTIME);//流水号
+                                string sFileType = BitConverter.ToString(F05.sFileType);//文件类型
+                                string sFileVer = BitConverter.ToString(F05.sFileVer);//文件版本号                                                           
+                                if (XJH == "")
                                 {
-                                    namelen = k;
-                                    break;
+                                    XJH = System.Text.Encoding.Default.GetString(F05.sHSTUID);
                                 }
-                            }
-                            byte[] bytenamenew = new byte[namelen];
-                            for (int m = 0; m < namelen; m++)
-                            {
-                                bytenamenew[m] = bytename[m];
-                            }
-
-                            byte[] idname = F05.sHID;
-                            int idnamelen = 0;
-                            for (int k = 0; k < idname.Length; k++)
-                            {
-                                if ((idname[k] == 0xFF) && (idname[k + 1] == 0xFF) && (idname[idname.Length - 1] == 0xFF))//当前一个字节是0xFF，当前字节的下一个字节是0xFF，并且最后一个字节为0xFF
+                                byte[] bytename = F05.sHName;
+                                int namelen = bytename.Length;
+                                for (int k = 0; k < bytename.Length; k++)
                                 {
-                                    idnamelen = k;
-                                    break;
+                                    if ((bytename[k] == 0xFF) && (k + 1 == bytename.Length || bytename[k + 1] == 0xFF) && (bytename[bytename.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    {
+                                        namelen = k;
+                                        break;
+                                    }
                                 }
-                            }
-                            byte[] idnamenew = new byte[idnamelen];
-                            for (int m = 0; m < idnamelen; m++)
-                            {
-                                idnamenew[m] = idname[m];
-                            }
-
-                            byte[] rychname = F05.sCH_Name;
-                            int rychnamelen = 0;
-                            for (int k = 0; k < rychname.Length; k++)
-                            {
-                                if ((rychname[k] == 0xFF) && (rychname[k + 1] == 0xFF) && (rychname[rychname.Length - 1] == 0xFF))//当前一个字节是0xFF，当前字节的下一个字节是0xFF，并且最后一个字节为0xFF
+                                byte[] bytenamenew = new byte[namelen];
+                                for (int m = 0; m < namelen; m++)
                                 {
-                                    rychnamelen = k;
-                                    break;
+                                    bytenamenew[m] = bytename[m];
                                 }
-                            }
-                            byte[] rychnamenew = new byte[rychnamelen];
-                            for (int m = 0; m < rychnamelen; m++)
-                            {
-                                rychnamenew[m] = rychname[m];
-                            }
 
-                            string sHNameResult = System.Text.Encoding.Default.GetString(bytenamenew);
-                            string sHIDResult = System.Text.Encoding.Default.GetString(idnamenew);//证件号码
-                            string sHID_TYPEResult = System.Text.Encoding.Default.GetString(F05.sHID_Type);//证件类型                                                           
-                            string sSCH_IDResult = System.Text.Encoding.Default.GetString(F05.sSCH_ID);//学校编码
-                            string sCH_NameResult = System.Text.Encoding.Default.GetString(rychnamenew);//学校名称
-                            string sH_BirthDateResult = System.Text.Encoding.Default.GetString(F05.sH_BirthDate);//出生日期，YYYYMMDD ASCII                  
-                            string sHGenderResult = System.Text.Encoding.Default.GetString(F05.sHGender);//性别
-                            string sHEthResult = System.Text.Encoding.Default.GetString(F05.sHEth);//民族码
-                            string sNationResult = System.Text.Encoding.Default.GetString(F05.sNation);//国籍
-                            string sStageResult = System.Text.Encoding.Default.GetString(F05.sStage);//学段码
-                            string sBloodResult = System.Text.Encoding.Default.GetString(F05.sBlood);//血型
-                            if (sBloodResult == "FF")
-                            {
-                                sBloodResult = "";
-                            }
-                            string sRfuResult = BitConverter.ToString(F05.sRfu);//保留字节
-
-                            byte[] bytemzname = F06.sG_Name;
-                            int mzlen = 0;
-                            for (int m = 0; m < bytemzname.Length; m++)
-                            {
-                                if ((bytemzname[m] == 0xFF) && (bytemzname[m + 1] == 0xFF) && (bytemzname[bytemzname.Length - 1] == 0xFF))//当前一个字节是0xFF，当前字节的下一个字节是0xFF，并且最后一个字节为0xFF
+                                byte[] idname = F05.sHID;
+                                int idnamelen = idname.Length;
+                                for (int k = 0; k < idname.Length; k++)
                                 {
-                                    mzlen = m;
-                                    break;
+                                    if ((idname[k] == 0xFF) && (k + 1 == idname.Length || idname[k + 1] == 0xFF) && (idname[idname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    {
+                                        idnamelen = k;
+                                        break;
+                                    }
                                 }
-                            }
-                            byte[] bytemznamenew = new byte[mzlen];
-                            for (int m = 0; m < mzlen; m++)
-                            {
-                                bytemznamenew[m] = bytemzname[m];
-                            }
+                                byte[] idnamenew = new byte[idnamelen];
+                                for (int m = 0; m < idnamelen; m++)
+                                {
+                                    idnamenew[m] = idname[m];
+                                }
 
-                            string sFile_typeResult = BitConverter.ToString(F06.sFile_Type);//文件类型，1个字节
-                            string sFile_versionResult = BitConverter.ToString(F06.sFile_version);//文件版本                  
-                            string sG_NameResult = System.Text.Encoding.Default.GetString(bytemznamenew);//监护人姓名
-                            string sGTypeResult = System.Text.Encoding.Default.GetString(F06.sGType);//与卡主关系
-                            if (sGTypeResult == "FF" || sGTypeResult == "20")
-                            {
-                                sGTypeResult = "";
-                            }
-                            string sGTelResult = System.Text.Encoding.Default.GetString(F06.sGTel);//监护人电话
-                            if (sGTelResult == "FFFFFFFFFFFFFFFFFFFF" || sGTelResult == "20202020202020202020")
-                            {
-                                sGTelResult = "";
-                            }
-                            string sRfu2Result = BitConverter.ToString(F06.sRfu);//保留字节
+                                byte[] rychname = F05.sCH_Name;
+                                int rychnamelen = rychname.Length;
+                                for (int k = 0; k < rychname.Length; k++)
+                                {
+                                    if ((rychname[k] == 0xFF) && (k + 1 == rychname.Length || rychname[k + 1] == 0xFF) && (rychname[rychname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    {
+                                        rychnamelen = k;
+                                        break;
+                                    }
+                                }
+                                byte[] rychnamenew = new byte[rychnamelen];
+                                for (int m = 0; m < rychnamelen; m++)
+                                {
+                                    rychnamenew[m] = rychname[m];
+                                }
 
-                            if (ReadCardMode == 1)
+                                string sHNameResult = System.Text.Encoding.Default.GetString(bytenamenew);
+                                string sHIDResult = System.Text.Encoding.Default.GetString(idnamenew);//证件号码
+                                string sHID_TYPEResult = System.Text.Encoding.Default.GetString(F05.sHID_Type);//证件类型                                                           
+                                string sSCH_IDResult = System.Text.Encoding.Default.GetString(F05.sSCH_ID);//学校编码
+                                string sCH_NameResult = System.Text.Encoding.Default.GetString(rychnamenew);//学校名称
+                                string sH_BirthDateResult = System.Text.Encoding.Default.GetString(F05.sH_BirthDate);//出生日期，YYYYMMDD ASCII                  
+                                string sHGenderResult = System.Text.Encoding.Default.GetString(F05.sHGender);//性别
+                                string sHEthResult = System.Text.Encoding.Default.GetString(F05.sHEth);//民族码
+                                string sNationResult = System.Text.Encoding.Default.GetString(F05.sNation);//国籍
+                                string sStageResult = System.Text.Encoding.Default.GetString(F05.sStage);//学段码
+                                string sBloodResult = System.Text.Encoding.Default.GetString(F05.sBlood);//血型
+                                if (sBloodResult == "FF")
+                                {
+                                    sBloodResult = "";
+                                }
+                                string sRfuResult = BitConverter.ToString(F05.sRfu);//保留字节
+
+                                byte[] bytemzname = F06.sG_Name;
+                                int mzlen = bytemzname.Length;
+                                for (int m = 0; m < bytemzname.Length; m++)
+                                {
+                                    if ((bytemzname[m] == 0xFF) && (m + 1 == bytemzname.Length || bytemzname[m + 1] == 0xFF) && (bytemzname[bytemzname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    {
+                                        mzlen = m;
+                                        break;
+                                    }
+                                }
+                                byte[] bytemznamenew = new byte[mzlen];
+                                for (int m = 0; m < mzlen; m++)
+                                {
+                                    bytemznamenew[m] = bytemzname[m];
+                                }
+
+                                string sFile_typeResult = BitConverter.ToString(F06.sFile_Type);//文件类型，1个字节
+                                string sFile_versionResult = BitConverter.ToString(F06.sFile_version);//文件版本                  
+                                string sG_NameResult = System.Text.Encoding.Default.GetString(bytemznamenew);//监护人姓名
+                                string sGTypeResult = System.Text.Encoding.Default.GetString(F06.sGType);//与卡主关系
+                                if (sGTypeResult == "FF" || sGTypeResult == "20")
+                                {
+                                    sGTypeResult = "";
+                                }
+                                string sGTelResult = System.Text.Encoding.Default.GetString(F06.sGTel);//监护人电话
+                                if (sGTelResult == "FFFFFFFFFFFFFFFFFFFF" || sGTelResult == "20202020202020202020")
+                                {
+                                    sGTelResult = "";
+                                }
+                                string sRfu2Result = BitConverter.ToString(F06.sRfu);//保留字节
+
+                                if (ReadCardMode == 1)
+                                {
+                                    detail.CTYPE = CTYPE;
+                                    detail.CVER = CVER;
+                                    detail.CITYID = CITYID;
+                                    detail.CISSSN = CISSSN;
+                                    detail.CUID = CUID;
+                                    detail.CAPPID = CAPPID;
+                                    detail.CFEAT = CFEAT;
+                                    detail.CDATE = CDATE;
+                                    detail.CTIME = CTIME;
+                                    detail.XJH = XJH;
+                                    detail.XM = sHNameResult;
+                                    detail.XJZH = sHIDResult;
+                                    detail.XJDM = sSCH_IDResult;
+                                    detail.XXMC = sCH_NameResult;
+                                    detail.XD = sStageResult;
+                                    detail.ZJLX = sHID_TYPEResult;
+                                    detail.CSRQ = sH_BirthDateResult;
+                                    detail.XBM = sHGenderResult;
+                                    detail.MZ = sHEthResult;
+                                    detail.GJDQ = sNationResult;
+                                    detail.XX = sBloodResult;
+                                    detail.JHRXM = sG_NameResult;
+                                    detail.JHRLX = sGTypeResult;
+                                    detail.JHRDH = sGTelResult;
+                                }
+                                else if (ReadCardMode == 2)//手机模拟
+                                {
+                                    detail.CTYPE = CTYPE;
+                                    detail.CVER = CVER;
+                                    detail.CITYID = CITYID;
+                                    detail.CISSSN = CISSSN;
+                                    detail.CUID = CUID;
+                                    detail.CAPPID = CAPPID;
+                                    detail.CFEAT = CFEAT;
+                                    detail.CDATE = CDATE;
+                                    detail.CTIME = CTIME;
+
+                                    detail.XJH = XJH;
+                                    detail.XM = sHNameResult;
+                                    detail.XJZH = sHIDResult;
+                                    detail.XJDM = sSCH_IDResult;
+                                    detail.XXMC = sCH_NameResult;
+                                    detail.XD = sStageResult;
+                                    detail.ZJLX = sHID_TYPEResult;
+                                    detail.CSRQ = sH_BirthDateResult;
+                                    detail.XBM = sHGenderResult;
+                                    detail.MZ = sHEthResult;
+                                    detail.GJDQ = sNationResult;
+                                    detail.XX = sBloodResult;
+                                    detail.JHRXM = sG_NameResult;
+                                    detail.JHRLX = sGTypeResult;
+                                    detail.JHRDH = sGTelResult;
+                                }
+
+                            }
+                            else
                             {
-                                detail.CTYPE = CTYPE;
-                                detail.CVER = CVER;
-                                detail.CITYID = CITYID;
-                                detail.CISSSN = CISSSN;
-                                detail.CUID = CUID;
-                                detail.CAPPID = CAPPID;
-                                detail.CFEAT = CFEAT;
-                                detail.CDATE = CDATE;
-                                detail.CTIME = CTIME;
+                                detail.CTYPE = "";
+                                detail.CVER = "";
+                                detail.CITYID = "";
+                                detail.CISSSN = "";
+                                detail.CUID = "";
+                                detail.CAPPID = "";
+                                detail.CFEAT = "";
+                                detail.CDATE = "";
+                                detail.CTIME = "";
+
                                 detail.XJH = XJH;
-                                detail.XM = sHNameResult;
-                                detail.XJZH = sHIDResult;
-                                detail.XJDM = sSCH_IDResult;
-                                detail.XXMC = sCH_NameResult;
-                                detail.XD = sStageResult;
-                                detail.ZJLX = sHID_TYPEResult;
-                                detail.CSRQ = sH_BirthDateResult;
-                                detail.XBM = sHGenderResult;
-                                detail.MZ = sHEthResult;
-                                detail.GJDQ = sNationResult;
-                                detail.XX = sBloodResult;
-                                detail.JHRXM = sG_NameResult;
-                                detail.JHRLX = sGTypeResult;
-                                detail.JHRDH = sGTelResult;
+                                detail.XM = "";
+                                detail.XJZH = "";
+                                detail.XJDM = "";
+                                detail.XXMC = "";
+                                detail.XD = "";
+                                detail.ZJLX = "";
+                                detail.CSRQ = "";
+                                detail.XBM = "";
+                                detail.MZ = "";
+                                detail.GJDQ = "";
+                                detail.XX = "";
+                                detail.JHRXM = "";
+                                detail.JHRLX = "";
+                                detail.JHRDH = "";
                             }
-                            else if (ReadCardMode == 2)//手机模拟
-                            {
-                                detail.CTYPE = CTYPE;
-                                detail.CVER = CVER;
-                                detail.CITYID = CITYID;
-                                detail.CISSSN = CISSSN;
-                                detail.CUID = CUID;
-                                detail.CAPPID = CAPPID;
-                                detail.CFEAT = CFEAT;
-                                detail.CDATE = CDATE;
-                                detail.CTIME = CTIME;
 
+                            detail.CVER = data[9].ToString();
+                            detail.CITYID = data[10].ToString();
+                            detail.CISSSN = data[11].ToString();
+                            detail.CTYPE = data[12].ToString();
+                            detail.PlaceCode = "";
+                            detail.PlaceName = "";
+                            detail.LicenseCode = Common.LicenceCode;
+                            detail.Note = "";
+
+                            detail.SDKVersion = Common.SDKVersion;
+
+                            int dt = read.SelWorkCardByContent(detail);
+                            if (dt <= 0)
+                            {
+                                int insert = read.InsertDC_WorkCardEventInfo(detail);
+                                if (insert <= 0)
+                                {
+                                    c.WriteLog("考勤交易记录入库失败，返回值：" + insert);
+                                }
+                            }
+
+                            if (Common.StuInfo_Info == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
+                            {
                                 detail.XJH = XJH;
-                                detail.XM = sHNameResult;
-                                detail.XJZH = sHIDResult;
-                                detail.XJDM = sSCH_IDResult;
-                                detail.XXMC = sCH_NameResult;
-                                detail.XD = sStageResult;
-                                detail.ZJLX = sHID_TYPEResult;
-                                detail.CSRQ = sH_BirthDateResult;
-                                detail.XBM = sHGenderResult;
-                                detail.MZ = sHEthResult;
-                                detail.GJDQ = sNationResult;
-                                detail.XX = sBloodResult;
-                                detail.JHRXM = sG_NameResult;
-                                detail.JHRLX = sGTypeResult;
-                                detail.JHRDH = sGTelResult;
+                                detail.XM = "";
+                                detail.XJZH = "";
+                                detail.ZJLX = "";
+                                detail.CSRQ = "";
+                                detail.XBM = "";
+                                detail.MZ = "";
+                                detail.GJDQ = "";
+                                detail.XX = "";
                             }
 
-                        }
-                        else
-                        {
-                            detail.CTYPE = "";
-                            detail.CVER = "";
-                            detail.CITYID = "";
-                            detail.CISSSN = "";
-                            detail.CUID = "";
-                            detail.CAPPID = "";
-                            detail.CFEAT = "";
-                            detail.CDATE = "";
-                            detail.CTIME = "";
-
-                            detail.XJH = XJH;
-                            detail.XM = "";
-                            detail.XJZH = "";
-                            detail.XJDM = "";
-                            detail.XXMC = "";
-                            detail.XD = "";
-                            detail.ZJLX = "";
-                            detail.CSRQ = "";
-                            detail.XBM = "";
-                            detail.MZ = "";
-                            detail.GJDQ = "";
-                            detail.XX = "";
-                            detail.JHRXM = "";
-                            detail.JHRLX = "";
-                            detail.JHRDH = "";
-                        }
-
-                        detail.CVER = data[9].ToString();
-                        detail.CITYID = data[10].ToString();
-                        detail.CISSSN = data[11].ToString();
-                        detail.CTYPE = data[12].ToString();
-                        detail.PlaceCode = "";
-                        detail.PlaceName = "";
-                        detail.LicenseCode = Common.LicenceCode;
-                        detail.Note = "";
-
-                        detail.SDKVersion = Common.SDKVersion;
-
-                        int dt = read.SelWorkCardByContent(detail);
-                        if (dt <= 0)
-                        {
-                            int insert = read.InsertDC_WorkCardEventInfo(detail);
-                            if (insert <= 0)
+                            if (Common.StuInfo_XX == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
                             {
-                                c.WriteLog("考勤交易记录入库失败，返回值：" + insert);
+                                detail.XJDM = "";
+                                detail.XXMC = "";
+                                detail.XD = "";
                             }
-                        }
 
-                        if (Common.StuInfo_Info == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
+                            if (Common.StuInfo_JHR == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
+                            {
+                                detail.JHRXM = "";
+                                detail.JHRLX = "";
+                                detail.JHRDH = "";
+                            }
+
+
+                            string jsonData = detail.PosID + "|" + detail.SIMID + "|" + detail.SubID + "|" + detail.EventType + "|" + detail.PhyCardNo + "|" + detail.WorkType + "|" + detail.EventTime + "|" + detail.XJH + "|" + detail.XM + "|" + detail.XJZH + "|" + detail.ZJLX +
+                                "|" + detail.XJDM + "|" + detail.XXMC + "|" + detail.CSRQ + "|" + detail.XBM + "|" + detail.MZ + "|" + detail.GJDQ + "|" + detail.XD + "|" + detail.XX + "|" + detail.JHRXM + "|" + detail.JHRLX + "|" + detail.JHRDH + "|" + detail.CTYPE + "|" + detail.CISSSN + "|" + detail.CDATE + "|" + detail.CTIME + "|ff|";
+
+                            byte[] buffer = System.Text.Encoding.GetEncoding("GB2312").GetBytes(jsonData);
+                            using (UdpClient client = new UdpClient(ConfigurationManager.AppSettings["UDPIP_Work"], Convert.ToInt32(ConfigurationManager.AppSettings["UDPPort_Work"])))//每条记录一个，发完即关
+                            {
+                                int num = client.Send(buffer, buffer.Length);
+                            }
+                            c.WriteLog("考勤数据已成功返回给第三方");
+                        }
+                        catch (System.Exception ex)//一条记录出错不影响同批其余记录
                         {
-                            detail.XJH = XJH;
-                            detail.XM = "";
-                            detail.XJZH = "";
-                            detail.ZJLX = "";
-                            detail.CSRQ = "";
-                            detail.XBM = "";
-                            detail.MZ = "";
-                            detail.GJDQ = "";
-                            detail.XX = "";
+                            c.WriteLog("考勤交易记录函数获取到异常:" + ex.Message);
                         }
-
-                        if (Common.StuInfo_XX == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
-                        {
-                            detail.XJDM = "";
-                            detail.XXMC = "";
-                            detail.XD = "";
-                        }
-
-                        if (Common.StuInfo_JHR == "0") // 0不允许向UDP发送学生信息1允许向UDP发送
-                        {
-                            detail.JHRXM = "";
-                            detail.JHRLX = "";
-                            detail.JHRDH = "";
-                        }
-
-
-                        string jsonData = detail.PosID + "|" + detail.SIMID + "|" + detail.SubID + "|" + detail.EventType + "|" + detail.PhyCardNo + "|" + detail.WorkType + "|" + detail.EventTime + "|" + detail.XJH + "|" + detail.XM + "|" + detail.XJZH + "|" + detail.ZJLX +
-                            "|" + detail.XJDM + "|" + detail.XXMC + "|" + detail.CSRQ + "|" + detail.XBM + "|" + detail.MZ + "|" + detail.GJDQ + "|" + detail.XD + "|" + detail.XX + "|" + detail.JHRXM + "|" + detail.JHRLX + "|" + detail.JHRDH + "|" + detail.CTYPE + "|" + detail.CISSSN + "|" + detail.CDATE + "|" + detail.CTIME + "|ff|";
-
-                        byte[] buffer = System.Text.Encoding.GetEncoding("GB2312").GetBytes(jsonData);
-                        udpclient = new UdpClient(ConfigurationManager.AppSettings["UDPIP_Work"], Convert.ToInt32(ConfigurationManager.AppSettings["UDPPort_Work"]));
-                        int num = udpclient.Send(buffer, buffer.Length);
-                        c.WriteLog("考勤数据已成功返回给第三方");
                     }
                 }
             }
@@ -732,6 +741,7 @@ namespace SDK
 
                     byte[] b = System.Text.Encoding.Default.GetBytes(uuid);
                     Marshal.Copy(b, 0, sActivePINID, b.Length);
+                    Marshal.FreeHGlobal(ptrStr);
                     c.WriteLog("成功调用接口获得Sam卡激活PinCode和激活级别");
                 }
 

@@ -24,14 +24,13 @@ namespace DataCenter
     public class DataCenterService : DataInterCenterSoap
     {
         readonly string folder;
-        readonly string[][] blackList, whiteList, psamList;
+        readonly string[][] whiteList, psamList;
         readonly string licencePublicKey, privateKey;
         readonly DESCryptHelper des = new DESCryptHelper();
 
         public DataCenterService(string folder)
         {
             this.folder = folder;
-            blackList = Entries("blacklist.txt");
             whiteList = Entries("whitelist.txt");
             psamList = Entries("psam.txt");
             licencePublicKey = Text("licence_public.xml");
@@ -63,6 +62,14 @@ namespace DataCenter
         {
             string path = Path.Combine(folder, name);
             return File.Exists(path) ? File.ReadAllLines(path).Where(l => l != "").Select(l => l.Split(',')).ToArray() : new string[0][];
+        }
+
+        /// <summary>
+        /// Read at each call: the black list changes while the center runs.
+        /// </summary>
+        string[][] blackList
+        {
+            get { return Entries("blacklist.txt"); }
         }
 
         string Text(string name)

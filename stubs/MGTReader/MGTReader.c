@@ -4,7 +4,8 @@
  * handle, MGTReadCardCommandM). It has one reader. The card on it is read from the text file
  * that the environment variable MGT_CARD_FILE names, one UTF-8 line each: the card's fields 0-17,
  * its physical number (decimal), the PSAM card number, the PSAM card's valid-until date
- * (yyyyMMdd) and the reader's serial number. No file: no card.
+ * (yyyyMMdd) and the reader's serial number. No file: no card. An empty PSAM card number: the
+ * reader has no SAM card.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -80,6 +81,12 @@ static int read_card(void)
     return 0;
 }
 
+/* 1 when the card file is there and names no PSAM card. */
+static int no_sam(void)
+{
+    return load_card() == 0 && card[PSAM_NO][0] == 0;
+}
+
 static const char *psam_data(int kind)
 {
     return kind == 1 ? card[PSAM_DATE] : card[PSAM_NO];
@@ -94,13 +101,13 @@ int MGT_SSCRD_Deinit(void) { reader_open = 0; return 0; }
 int MGT_SSCRD_Open(void) { reader_open = 1; psam_ready = 0; return 0; }
 int MGT_SSCRD_Close(void) { reader_open = 0; return 0; }
 int MGT_SSCRD_Check_Reader(void) { return reader_open ? 0 : 1; }
-int MGT_SSCRD_Psam_Init(unsigned int mode, const char *seconds) { psam_ready = 1; return 0; }
+int MGT_SSCRD_Psam_Init(unsigned int mode, const char *seconds) { psam_ready = !no_sam(); return !psam_ready; }
 int MGT_SSCRD_Read_Card(void) { return read_card(); }
 uint16_t *MGT_SSCRD_GetData(int field) { return text[field]; }
 
 int MGT_SSCRD_Psam_GetData(int kind, char **data)
 {
-    if (load_card() != 0)
+    if (load_card() != 0 || no_sam())
         return 1;
     *data = strdup(psam_data(kind));
     return 0;
@@ -115,24 +122,24 @@ int MGT_SSCRD_Close(void *h) { if (owner == h) owner = NULL; return 0; }
 int MGT_SSCRD_Deinit(void *h) { MGT_SSCRD_Close(h); free(h); return 0; }
 int MGT_SSCRD_Check_Reader(void *h) { return owner == h ? 0 : 1; }
 long long MGT_SSCRD_GetReaderSN(void *h) { return load_card() == 0 ? atoll(card[READER_SN]) : 0; }
-int MGT_SSCRD_Psam_Init(void *h, unsigned int mode, const char *seconds) { psam_ready = 1; return 0; }
+int MGT_SSCRD_Psam_Init(void *h, unsigned int mode, const char *seconds) { psam_ready = !no_sam(); return !psam_ready; }
 int MGT_SSCRD_Read_Card(void *h) { return read_card(); }
 uint16_t *MGT_SSCRD_GetData(void *h, int field) { return text[field]; }
 unsigned int MGT_SSCRD_Search_Card(void *h) { return load_card() == 0 ? strtoul(card[PHY_NO], NULL, 10) : 0; }
 
-/* 0 opened; 1 no reader left to open. */
+/* 0 opened; 2 opened, but without a SAM card; 1 no reader left to open. */
 int MGT_SSCRD_Open(void *h)
 {
     if (owner && owner != h)
         return 1;
     owner = h;
     psam_ready = 0;
-    return 0;
+    return no_sam() ? 2 : 0;
 }
 
 int MGT_SSCRD_Psam_GetData(void *h, int kind, char *data)
 {
-    if (load_card() != 0)
+    if (load_card() != 0 || no_sam())
         return 1;
     strcpy(data, psam_data(kind));
     return 0;

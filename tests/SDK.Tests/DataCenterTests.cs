@@ -62,6 +62,11 @@ namespace SDK.Tests
             Assert.Equal(new[] { "L4001A", "L4001B" }, program.Received("LockCardListUpload").Select(c => c[5]).Where(c => c.StartsWith("L4001")).ToArray());
             Assert.Equal(new[] { 1, 1 }, new[] { State("LockCardList", "L4001A"), State("LockCardList", "L4001B") });
             Assert.Equal("4001|0", program.Send("4001|x|ff|"));
+
+            // A card locked later goes up with the next upload pass.
+            store.InsertLockCardInfo(new ReadCardInfo { PhyCardNo = "L4001C", ISSUE_DATETIME = "2020-09-01 08:30:00" });
+            ProgramFixture.WaitFor(() => State("LockCardList", "L4001C") == 1, 75, "the lock-card upload pass");
+            Assert.Contains(program.Received("LockCardListUpload"), c => c[5] == "L4001C");
         }
 
         [Fact]

@@ -99,6 +99,21 @@ namespace SDK.Tests
         }
 
         [Fact]
+        public void ABadRecordDoesNotDropTheRestOfItsBatch()
+        {
+            using (UdpClient forwarded = new UdpClient(new IPEndPoint(IPAddress.Loopback, ForwardPort)))
+            using (UdpClient gate = new UdpClient())
+            {
+                forwarded.Client.ReceiveTimeout = 10000;
+                byte[] report = Encoding.ASCII.GetBytes("REC GATE02\nP002,SIM02,1,1,BAD00001,2026121408,G0002,1,0,01,3100,ISS1,01|P002,SIM02,1,1,GOOD0001,20261214081000,G0003,1,0,01,3100,ISS1,01\n");
+                gate.Send(report, report.Length, "127.0.0.1", GatePort);
+                IPEndPoint from = null;
+                Assert.Contains("GOOD0001", ProgramFixture.GB2312.GetString(forwarded.Receive(ref from)));
+            }
+            Assert.Single(ProgramFixture.Query("select * from DC_WorkCardEvent where PhyCardNo=@Card", new SQLiteParameter("@Card", "GOOD0001")).Rows);
+        }
+
+        [Fact]
         public void Command2002SendsTheListOrAsksForTheRecordsAgain()
         {
             Assert.Equal("2002|1|0|ff|", program.Send("2002|1|GATE01|1|0|100001,100002|ff|"));

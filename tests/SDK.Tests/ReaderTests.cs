@@ -74,6 +74,18 @@ namespace SDK.Tests
         }
 
         [Fact]
+        public void AReaderFoundWithoutItsSamCardIsKeptAndReadsOnceTheCardIsIn()
+        {
+            List<System.IntPtr> readers = (List<System.IntPtr>)program.Get("lst");
+            File.WriteAllLines(program.CardFile, Card.Concat(new[] { "305419896", "", "", "880001" }));
+            lock (program.Get("lockReader"))
+                MGTReadCardCommandM.MGT_SSCRD_Close(readers[0]);//读写器掉线后重新接上，缺少SAM卡
+            ProgramFixture.WaitFor(() => { lock (program.Get("lockReader")) return readers.Count == 1 && MGTReadCardCommandM.MGT_SSCRD_Check_Reader(readers[0]) == 0; }, 30, "the reader found again");
+            PutCard(0x12345678);
+            Assert.StartsWith("5001|2|C0001|110101200801011234|张三|", program.Send("5001|2|LIC0001|1|10|校门|P01|ff|"));
+        }
+
+        [Fact]
         public void WrongLicenceOrNoCardIsRefused()
         {
             PutCard(0x12345678);

@@ -31,6 +31,12 @@ namespace SDK.Tests
             Assert.Equal(new[] { "100001", "100002", "100003" }, black);
             Assert.Contains("解析证书出错", File.ReadAllText(Path.Combine(program.Dir, "Log" + DateTime.Now.ToString("yyyyMMdd") + ".txt")));
 
+            // The hourly timer downloads a list last downloaded yesterday and looks cards up in it.
+            File.AppendAllText(Path.Combine(program.DataFolder, "blacklist.txt"), "100004,第三中学,S003\n");
+            new SQLiteHelper().executeNonQuery("update SDKLogInfo set CreateTime=@Time where OperName='下载黑名单卡号'", new SQLiteParameter("@Time", DateTime.Now.AddDays(-1)));
+            program.Call("timer1_Tick", null, EventArgs.Empty);
+            Assert.True(program.Form.blackcard.ContainsKey("100004"));
+
             using (SQLiteConnection plain = new SQLiteConnection("Data Source=" + Path.Combine(program.Dir, "SDKDB.db")))
             {
                 plain.Open();
@@ -48,6 +54,11 @@ namespace SDK.Tests
                 ReadCardCommon store = new ReadCardCommon();
                 Assert.Equal(0, store.CreateTb());
                 Assert.Equal(0, store.CreateTbVersion6());
+                // Again, with the columns there and DoorCardEvent gone: the CREATEs after the ALTERs still run.
+                new SQLiteHelper().executeNonQuery("drop table DoorCardEvent");
+                Assert.Equal(0, store.CreateTb());
+                Assert.Equal(0, store.CreateTbVersion6());
+                Assert.Single(ProgramFixture.Query("select name from sqlite_master where name='DoorCardEvent'").Rows);
                 Assert.Equal(1, store.InsertReadCardInfo(new ReadCardInfo { STUD_NAME = "王五", PhyCardNo = "ABCDEF01", ISSUE_DATETIME = "2020-09-01 08:30:00", SDKVersion = "1.0.0.0" }));
                 DataRow row = store.GetAllReadCardList().Tables[0].Rows.Cast<DataRow>().Single();
                 Assert.Equal("王五", row["XM"]);
@@ -58,6 +69,37 @@ namespace SDK.Tests
             {
                 File.Delete(db);
                 File.Move(kept, db);
+            }
+        }
+
+        [Fact]
+        public void HelperRunsAnyStatementWithParametersAndInATransaction()
+        {
+            SQLiteHelper helper = new SQLiteHelper();
+            helper.executeNonQuery("CREATE TABLE IF NOT EXISTS HelperCheck (ID INT, Name TEXT)");
+            try
+            {
+                using (SQLiteConnection con = helper.Getconn())
+                {
+                    con.Open();
+                    SQLiteTransaction transaction = con.BeginTransaction();
+                    foreach (var (id, name) in new[] { (1, "一"), (2, "二") })
+                        Assert.Equal(1, helper.executeNonQuery("insert into HelperCheck values (@ID, @Name)", con, transaction, new SQLiteParameter("@ID", id), new SQLiteParameter("@Name", name)));
+                    transaction.Commit();
+                }
+                Assert.Equal(1, helper.executeNonQuery(" Update HelperCheck set Name=@Name where ID=2", new SQLiteParameter("@Name", "贰")));
+                SQLiteParameter two = new SQLiteParameter("@ID", 2);
+                Assert.Equal("贰", helper.executeDataSet("select Name from HelperCheck where ID=@ID", two).Tables[0].Rows[0][0]);
+                using (SQLiteDataReader reader = helper.executeReader("select Name from HelperCheck order by ID"))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal("一", reader.GetString(0));
+                }
+                Assert.Equal("", helper.executeScalar("select Name from HelperCheck where ID=3"));
+            }
+            finally
+            {
+                helper.executeNonQuery("DROP TABLE HelperCheck");
             }
         }
 
