@@ -107,7 +107,7 @@ uint16_t *MGT_SSCRD_GetData(int field) { return text[field]; }
 
 int MGT_SSCRD_Psam_GetData(int kind, char **data)
 {
-    if (load_card() != 0 || no_sam())
+    if (load_card() != 0 || card[PSAM_NO][0] == 0)
         return 1;
     *data = strdup(psam_data(kind));
     return 0;
@@ -139,7 +139,7 @@ int MGT_SSCRD_Open(void *h)
 
 int MGT_SSCRD_Psam_GetData(void *h, int kind, char *data)
 {
-    if (load_card() != 0 || no_sam())
+    if (load_card() != 0 || card[PSAM_NO][0] == 0)
         return 1;
     strcpy(data, psam_data(kind));
     return 0;
