@@ -377,17 +377,17 @@ namespace SDK
         /// 获取当前本地数据库最大ID    
         /// </summary>    
         /// <returns>最大ID</returns>   
-        public int SelMaxIDFromReadCard(string ReadCardInfos)
+        public int SelMaxIDFromReadCard(string strTableName)
         {
             try
             {
                 string strSql = "";
-                if(ReadCardInfos== "DoorCardEvent")
-                { strSql = "SELECT max(DoorCardEventID) FROM " + ReadCardInfos; }
-                else if (ReadCardInfos == "DC_WorkCardEvent")
-                { strSql = "SELECT max(WorkCardEventID) FROM " + ReadCardInfos; }
+                if(strTableName== "DoorCardEvent")
+                { strSql = "SELECT max(DoorCardEventID) FROM " + strTableName; }
+                else if (strTableName == "DC_WorkCardEvent")
+                { strSql = "SELECT max(WorkCardEventID) FROM " + strTableName; }
                 else
-                { strSql = "SELECT max(ID) FROM " + ReadCardInfos; }
+                { strSql = "SELECT max(ID) FROM " + strTableName; }
                 
                 string strMax = _helper.executeScalar(strSql);
                 // An empty scalar (empty table) or "0" both give 0, so the first ID assigned by
@@ -524,11 +524,11 @@ namespace SDK
         /// <summary>    
         /// 获取当前本地数据库最大ID    
         /// </summary>  
-        public int SelMaxIDFromLockCard(string LockCardInfos)
+        public int SelMaxIDFromLockCard(string strTableName)
         {
             try
             {
-                string strSql = "SELECT max(ID) FROM " + LockCardInfos;
+                string strSql = "SELECT max(ID) FROM " + strTableName;
                 string strMax = _helper.executeScalar(strSql);
                 if (strMax == "" || strMax == "0") return 0;
                 return Convert.ToInt32(strMax);

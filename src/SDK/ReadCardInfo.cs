@@ -45,11 +45,7 @@ namespace SDK
         private String _LicenseCode;
         private String _ReadPosSN;
         private String _PSAMCardNo;
-        /// <summary>
-        /// Backing field for SDKVersion; the lowercase name differs from the property, so search by
-        /// the property name when tracing uses.
-        /// </summary>
-        private String _sdkversion;
+        private String _SDKVersion;
         public String CARD_ID
         {
             get
@@ -323,11 +319,11 @@ namespace SDK
         {
             get
             {
-                return _sdkversion;
+                return _SDKVersion;
             }
             set
             {
-                _sdkversion = value;
+                _SDKVersion = value;
             }
 
         }

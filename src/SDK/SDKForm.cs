@@ -35,6 +35,7 @@ namespace SDK
         Thread thread_port_listening = null;//监听现成
         Thread thread_CheckReadPosDevice = null;//监听现成        
         Thread thread_UploadReadCardInfo = null;//上送读卡数据
+        Thread thread_UploadLockCardInfo = null;//上送锁卡数据
         Thread thread_UploadWorkCardInfo = null;//上送考勤数据
         Thread thread_UploadDoorCardEventInfo = null;//上送门禁数据
         Thread thread_UploadSDKLogInfo = null;//上送SDK日志
@@ -363,9 +364,9 @@ namespace SDK
         /// </summary>
         private void StartUploadLockCardInfo()
         {
-            thread_UploadReadCardInfo = new Thread(new ThreadStart(() => { while (true) { UploadLockCardInfo(); Thread.Sleep(60 * 1000); } }));
-            thread_UploadReadCardInfo.Start();
-            thread_UploadReadCardInfo.IsBackground = true;
+            thread_UploadLockCardInfo = new Thread(new ThreadStart(() => { while (true) { UploadLockCardInfo(); Thread.Sleep(60 * 1000); } }));
+            thread_UploadLockCardInfo.Start();
+            thread_UploadLockCardInfo.IsBackground = true;
         }
 
         /// <summary>
@@ -965,7 +966,7 @@ namespace SDK
                             string strDevPassword = "";
                             if (arrayRecive[1] != "2")//下载名单
                             {
-                                string strDeviceIDs = "";
+                                string strDate = "";
                                 string strCmdType = "804";
                                 int intSubID = Int32.Parse(arrayRecive[1]);
                                 int intAccessMode = Int32.Parse(arrayRecive[4]);
@@ -974,9 +975,9 @@ namespace SDK
                                 string strlist = arrayRecive[5].Replace(',', '|');
                                 DateTime dt = System.DateTime.Now.ToLocalTime();
 
-                                strDeviceIDs = "" + dt.Year + dt.Month.ToString().PadLeft(2, '0') + dt.Day.ToString().PadLeft(2, '0') + dt.Hour.ToString().PadLeft(2, '0') + dt.Minute.ToString().PadLeft(2, '0') + dt.Second.ToString().PadLeft(2, '0');
-                                rst = WorkCardCommand.ConCR_DownLoadList_str(strWorkSN, intWorkChan, null, strDeviceIDs, strCmdType, intSubID, intAccessMode, strlist);
-                                common.WriteLog("(考勤下载名单)参数是:" + strWorkSN + "|" + intWorkChan + "|" + strDeviceIDs + "|" + strCmdType + "|" + intSubID + "|" + intAccessMode + "|" + strlist + "返回值是：2002|" + arrayRecive[1] + "|" + rst + "|ff|");
+                                strDate = "" + dt.Year + dt.Month.ToString().PadLeft(2, '0') + dt.Day.ToString().PadLeft(2, '0') + dt.Hour.ToString().PadLeft(2, '0') + dt.Minute.ToString().PadLeft(2, '0') + dt.Second.ToString().PadLeft(2, '0');
+                                rst = WorkCardCommand.ConCR_DownLoadList_str(strWorkSN, intWorkChan, null, strDate, strCmdType, intSubID, intAccessMode, strlist);
+                                common.WriteLog("(考勤下载名单)参数是:" + strWorkSN + "|" + intWorkChan + "|" + strDate + "|" + strCmdType + "|" + intSubID + "|" + intAccessMode + "|" + strlist + "返回值是：2002|" + arrayRecive[1] + "|" + rst + "|ff|");
                                 strReciveMsg = "2002|" + arrayRecive[1] + "|" + rst + "|ff|";
                             }
                             else
@@ -1031,15 +1032,15 @@ namespace SDK
                             if (arrayRecive[1] == "1")
                             {
                                 MGTReadCardCommand.MGT_SSCRD_Open();
-                                int b52 = MGTReadCardCommand.MGT_SSCRD_Check_Reader();
-                                if (b52 != 0)
+                                int checkCode = MGTReadCardCommand.MGT_SSCRD_Check_Reader();
+                                if (checkCode != 0)
                                 {
-                                    int c52 = MGTReadCardCommand.MGT_SSCRD_Close();
-                                    int d52 = MGTReadCardCommand.MGT_SSCRD_Open();
-                                    if (d52 != 0)
+                                    int closeCode = MGTReadCardCommand.MGT_SSCRD_Close();
+                                    int openCode = MGTReadCardCommand.MGT_SSCRD_Open();
+                                    if (openCode != 0)
                                     {
-                                        common.WriteLog("下发单读写器检查读写器命令,返回值：" + b52 + ";然后调用Close命令，返回值：" + c52 + "再调用Open命令，返回值:" + d52);
-                                        return "5001|1|读写器打开失败,返回值:" + d52 + "|ff|";
+                                        common.WriteLog("下发单读写器检查读写器命令,返回值：" + checkCode + ";然后调用Close命令，返回值：" + closeCode + "再调用Open命令，返回值:" + openCode);
+                                        return "5001|1|读写器打开失败,返回值:" + openCode + "|ff|";
                                     }
                                 }
                                 string sam = "";
@@ -1141,10 +1142,10 @@ namespace SDK
 
                                                 PSAMCardNo = strbSAMID.ToString();
                                                 //如果读取的有效期小于当前系统，则返回过期错误
-                                                string x1 = System.DateTime.Now.Year.ToString();
-                                                string x2 = System.DateTime.Now.Month.ToString().PadLeft(2, '0');
-                                                string x3 = System.DateTime.Now.Day.ToString().PadLeft(2, '0');
-                                                string dtime = x1 + x2 + x3;
+                                                string year = System.DateTime.Now.Year.ToString();
+                                                string month = System.DateTime.Now.Month.ToString().PadLeft(2, '0');
+                                                string day = System.DateTime.Now.Day.ToString().PadLeft(2, '0');
+                                                string dtime = year + month + day;
                                                 if (Int32.Parse(dtime) > Int32.Parse(PSAMCardNo))
                                                 {
                                                     strReciveMsg = strReciveMsg + "5001|2|PSAM卡超过有效期,读卡器序列号是:" + ReaderSN + "|ff|";
@@ -1159,16 +1160,16 @@ namespace SDK
 
                                                 sam = strbonlySAMID.ToString();
                                             }
-                                            int b52 = MGTReadCardCommandM.MGT_SSCRD_Check_Reader(Reader);
-                                            if (b52 != 0)
+                                            int checkCode = MGTReadCardCommandM.MGT_SSCRD_Check_Reader(Reader);
+                                            if (checkCode != 0)
                                             {
-                                                int c52 = MGTReadCardCommandM.MGT_SSCRD_Close(Reader);
-                                                int d52 = MGTReadCardCommandM.MGT_SSCRD_Open(Reader);
+                                                int closeCode = MGTReadCardCommandM.MGT_SSCRD_Close(Reader);
+                                                int openCode = MGTReadCardCommandM.MGT_SSCRD_Open(Reader);
 
-                                                if (d52 != 0)
+                                                if (openCode != 0)
                                                 {
-                                                    common.WriteLog("下发多读写器检查读写器命令,返回值是" + b52 + "表示未发现读写器，接着调用关闭读写器命令，返回值：" + c52 + "然后再次调用打开读写器方法，返回值：" + d52);
-                                                    strReciveMsg = strReciveMsg + "5001|2|读写器打开失败,返回值:" + d52 + "|ff|";
+                                                    common.WriteLog("下发多读写器检查读写器命令,返回值是" + checkCode + "表示未发现读写器，接着调用关闭读写器命令，返回值：" + closeCode + "然后再次调用打开读写器方法，返回值：" + openCode);
+                                                    strReciveMsg = strReciveMsg + "5001|2|读写器打开失败,返回值:" + openCode + "|ff|";
                                                     continue;
                                                 }
                                             }
@@ -1549,7 +1550,7 @@ namespace SDK
         {
             if (richTextBox1.InvokeRequired)
             {
-                showInfoDelegate s = new showInfoDelegate(delegate (String s)//初始化委托  //定义委托 
+                showInfoDelegate s = new showInfoDelegate(delegate (String msg)//初始化委托  //定义委托 
                 {
                     richTextBox1.AppendText(info + '\n');
                 });

@@ -462,43 +462,43 @@ namespace SDK
                                     bytenamenew[m] = bytename[m];
                                 }
 
-                                byte[] idname = F05.sHID;
-                                int idnamelen = idname.Length;
-                                for (int k = 0; k < idname.Length; k++)
+                                byte[] idno = F05.sHID;
+                                int idnolen = idno.Length;
+                                for (int k = 0; k < idno.Length; k++)
                                 {
-                                    if ((idname[k] == 0xFF) && (k + 1 == idname.Length || idname[k + 1] == 0xFF) && (idname[idname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    if ((idno[k] == 0xFF) && (k + 1 == idno.Length || idno[k + 1] == 0xFF) && (idno[idno.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
                                     {
-                                        idnamelen = k;
+                                        idnolen = k;
                                         break;
                                     }
                                 }
-                                byte[] idnamenew = new byte[idnamelen];
-                                for (int m = 0; m < idnamelen; m++)
+                                byte[] idnonew = new byte[idnolen];
+                                for (int m = 0; m < idnolen; m++)
                                 {
-                                    idnamenew[m] = idname[m];
+                                    idnonew[m] = idno[m];
                                 }
 
-                                byte[] rychname = F05.sCH_Name;
-                                int rychnamelen = rychname.Length;
-                                for (int k = 0; k < rychname.Length; k++)
+                                byte[] schname = F05.sCH_Name;
+                                int schnamelen = schname.Length;
+                                for (int k = 0; k < schname.Length; k++)
                                 {
-                                    if ((rychname[k] == 0xFF) && (k + 1 == rychname.Length || rychname[k + 1] == 0xFF) && (rychname[rychname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    if ((schname[k] == 0xFF) && (k + 1 == schname.Length || schname[k + 1] == 0xFF) && (schname[schname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
                                     {
-                                        rychnamelen = k;
+                                        schnamelen = k;
                                         break;
                                     }
                                 }
-                                byte[] rychnamenew = new byte[rychnamelen];
-                                for (int m = 0; m < rychnamelen; m++)
+                                byte[] schnamenew = new byte[schnamelen];
+                                for (int m = 0; m < schnamelen; m++)
                                 {
-                                    rychnamenew[m] = rychname[m];
+                                    schnamenew[m] = schname[m];
                                 }
 
                                 string sHNameResult = System.Text.Encoding.Default.GetString(bytenamenew);
-                                string sHIDResult = System.Text.Encoding.Default.GetString(idnamenew);//证件号码
+                                string sHIDResult = System.Text.Encoding.Default.GetString(idnonew);//证件号码
                                 string sHID_TYPEResult = System.Text.Encoding.Default.GetString(F05.sHID_Type);//证件类型                                                           
                                 string sSCH_IDResult = System.Text.Encoding.Default.GetString(F05.sSCH_ID);//学校编码
-                                string sCH_NameResult = System.Text.Encoding.Default.GetString(rychnamenew);//学校名称
+                                string sCH_NameResult = System.Text.Encoding.Default.GetString(schnamenew);//学校名称
                                 string sH_BirthDateResult = System.Text.Encoding.Default.GetString(F05.sH_BirthDate);//出生日期，YYYYMMDD ASCII                  
                                 string sHGenderResult = System.Text.Encoding.Default.GetString(F05.sHGender);//性别
                                 string sHEthResult = System.Text.Encoding.Default.GetString(F05.sHEth);//民族码
@@ -511,25 +511,25 @@ namespace SDK
                                 }
                                 string sRfuResult = BitConverter.ToString(F05.sRfu);//保留字节
 
-                                byte[] bytemzname = F06.sG_Name;
-                                int mzlen = bytemzname.Length;
-                                for (int m = 0; m < bytemzname.Length; m++)
+                                byte[] bytegname = F06.sG_Name;
+                                int gnamelen = bytegname.Length;
+                                for (int m = 0; m < bytegname.Length; m++)
                                 {
-                                    if ((bytemzname[m] == 0xFF) && (m + 1 == bytemzname.Length || bytemzname[m + 1] == 0xFF) && (bytemzname[bytemzname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
+                                    if ((bytegname[m] == 0xFF) && (m + 1 == bytegname.Length || bytegname[m + 1] == 0xFF) && (bytegname[bytegname.Length - 1] == 0xFF))//当前字节是0xFF，下一个字节也是0xFF(或当前字节就是最后一个)，并且最后一个字节为0xFF
                                     {
-                                        mzlen = m;
+                                        gnamelen = m;
                                         break;
                                     }
                                 }
-                                byte[] bytemznamenew = new byte[mzlen];
-                                for (int m = 0; m < mzlen; m++)
+                                byte[] bytegnamenew = new byte[gnamelen];
+                                for (int m = 0; m < gnamelen; m++)
                                 {
-                                    bytemznamenew[m] = bytemzname[m];
+                                    bytegnamenew[m] = bytegname[m];
                                 }
 
                                 string sFile_typeResult = BitConverter.ToString(F06.sFile_Type);//文件类型，1个字节
                                 string sFile_versionResult = BitConverter.ToString(F06.sFile_version);//文件版本                  
-                                string sG_NameResult = System.Text.Encoding.Default.GetString(bytemznamenew);//监护人姓名
+                                string sG_NameResult = System.Text.Encoding.Default.GetString(bytegnamenew);//监护人姓名
                                 string sGTypeResult = System.Text.Encoding.Default.GetString(F06.sGType);//与卡主关系
                                 if (sGTypeResult == "FF" || sGTypeResult == "20")
                                 {
@@ -639,8 +639,8 @@ namespace SDK
 
                             detail.SDKVersion = Common.SDKVersion;
 
-                            int dt = read.SelWorkCardByContent(detail);
-                            if (dt <= 0)
+                            int count = read.SelWorkCardByContent(detail);
+                            if (count <= 0)
                             {
                                 int insert = read.InsertDC_WorkCardEventInfo(detail);
                                 if (insert <= 0)
@@ -677,10 +677,10 @@ namespace SDK
                             }
 
 
-                            string jsonData = detail.PosID + "|" + detail.SIMID + "|" + detail.SubID + "|" + detail.EventType + "|" + detail.PhyCardNo + "|" + detail.WorkType + "|" + detail.EventTime + "|" + detail.XJH + "|" + detail.XM + "|" + detail.XJZH + "|" + detail.ZJLX +
+                            string udpData = detail.PosID + "|" + detail.SIMID + "|" + detail.SubID + "|" + detail.EventType + "|" + detail.PhyCardNo + "|" + detail.WorkType + "|" + detail.EventTime + "|" + detail.XJH + "|" + detail.XM + "|" + detail.XJZH + "|" + detail.ZJLX +
                                 "|" + detail.XJDM + "|" + detail.XXMC + "|" + detail.CSRQ + "|" + detail.XBM + "|" + detail.MZ + "|" + detail.GJDQ + "|" + detail.XD + "|" + detail.XX + "|" + detail.JHRXM + "|" + detail.JHRLX + "|" + detail.JHRDH + "|" + detail.CTYPE + "|" + detail.CISSSN + "|" + detail.CDATE + "|" + detail.CTIME + "|ff|";
 
-                            byte[] buffer = System.Text.Encoding.GetEncoding("GB2312").GetBytes(jsonData);
+                            byte[] buffer = System.Text.Encoding.GetEncoding("GB2312").GetBytes(udpData);
                             using (UdpClient client = new UdpClient(ConfigurationManager.AppSettings["UDPIP_Work"], Convert.ToInt32(ConfigurationManager.AppSettings["UDPPort_Work"])))//每条记录一个，发完即关
                             {
                                 int num = client.Send(buffer, buffer.Length);
@@ -728,18 +728,18 @@ namespace SDK
             {
                 SDK.DataCenter.DataInterCenterSoapClient ws = new SDK.DataCenter.DataInterCenterSoapClient();
                 DESCryptHelper des = new DESCryptHelper();
-                string[] GetPsamInfoByPsamID = ws.GetPsamInfoByPsamID(Common.LicenceCode, sPointID);//传入设备ID,获得
+                string[] psamInfo = ws.GetPsamInfoByPsamID(Common.LicenceCode, sPointID);//传入设备ID,获得
 
-                string pjson = des.RSA_DES_Decrypt(Common.LicencePrivetyKey, Common.LicenceCode, GetPsamInfoByPsamID);//解密后返回的实体json对象                                
+                string pjson = des.RSA_DES_Decrypt(Common.LicencePrivetyKey, Common.LicenceCode, psamInfo);//解密后返回的实体json对象                                
                 string[] resultjson = pjson.Split('|');
                 if (resultjson.Length > 0)
                 {
                     Console.WriteLine("激活pin码，sDeviceID=" + sDeviceID + ",sPointID=" + sPointID + ",sActivePINID=" + sActivePINID + ",nActivePINLevel=" + nActivePINLevel);
                     nActivePINLevel = int.Parse(resultjson[1]);
-                    string uuid = resultjson[0].ToString();
-                    IntPtr ptrStr = Marshal.StringToHGlobalAnsi(uuid);
+                    string pin = resultjson[0].ToString();
+                    IntPtr ptrStr = Marshal.StringToHGlobalAnsi(pin);
 
-                    byte[] b = System.Text.Encoding.Default.GetBytes(uuid);
+                    byte[] b = System.Text.Encoding.Default.GetBytes(pin);
                     Marshal.Copy(b, 0, sActivePINID, b.Length);
                     Marshal.FreeHGlobal(ptrStr);
                     c.WriteLog("成功调用接口获得Sam卡激活PinCode和激活级别");
