@@ -57,7 +57,7 @@ public class JSONHelper
                 {
                     // Only removes a comma if the last character is one; otherwise the replace
                     // finds nothing.
-                    sb=sb.Replace(",", "", sb.Length - 1, 1);
+                    sb.Replace(",", "", sb.Length - 1, 1);
                     sb.Append("},");
                     if (Count<this.arrData.Count)
                     {
@@ -68,7 +68,7 @@ public class JSONHelper
             }
             // Drops the comma after the last "}" or last item; items added after the final ItemOk
             // are left without a closing "}".
-            sb=sb.Replace(",", "", sb.Length - 1, 1);
+            sb.Replace(",", "", sb.Length - 1, 1);
             sb.Append("]");
         }
         else
@@ -86,14 +86,12 @@ public class JSONHelper
     /// <returns></returns>
     public DataTable JsonToDataTable(string strJson)
     {
-        // This pattern is replaced before use; the table name is fixed rather than read from the
-        // JSON.
-        Regex rg = new Regex(@"(?<={)[^:]+(?=:\[)", RegexOptions.IgnoreCase);
+        // The table name is fixed rather than read from the JSON.
         string strName = "doorEventDB";
         DataTable tb = null;
   
         //获取数据  
-        rg = new Regex(@"(?<={)[^}]+(?=})");  
+        Regex rg = new Regex(@"(?<={)[^}]+(?=})");  
         MatchCollection mc = rg.Matches(strJson);  
         for (int i = 0; i < mc.Count; i++)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using SDK;
 using System.Data.SQLite;
 using System.Data;
 using System.Net;
@@ -38,7 +37,7 @@ namespace SDK
                     "[ID] INT NOT NULL, "+
                     "[BlackCardNO] VARCHAR(15) NOT NULL);";
                 cmd.CommandText = sql;
-                int iBlackCardList = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sql = "CREATE TABLE IF NOT EXISTS [SDKLogInfo] (" +
                     "[ID] INT NOT NULL," +
                     "[OperName] NVARCHAR(50), " +
@@ -49,7 +48,7 @@ namespace SDK
                     "[CreateTime] DATETIME, "+
                     "[State] INT);";
                 cmd.CommandText = sql;
-                int iSDKLogInfo = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sql = "CREATE TABLE IF NOT EXISTS [LockCardList] (" +
                     "[ID] INTEGER PRIMARY KEY, " +
                     "[XJH] NVARCHAR(50), " +
@@ -80,7 +79,7 @@ namespace SDK
                 "[ReadPosSN] NVARCHAR(50), " +
                 "[PSAMCardNo] NVARCHAR(50));";
                 cmd.CommandText = sql;
-                int iLockCardList = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 sql = "CREATE TABLE IF NOT EXISTS [ReadCardInfos] (" +
                     "[ID] INTEGER PRIMARY KEY, " +
@@ -109,7 +108,7 @@ namespace SDK
                     "[State] INT, " +
                     "[CreateTime] DATETIME);";
                 cmd.CommandText = sql;
-                int iReadCardInfos = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 // SQLite has no "ADD COLUMN IF NOT EXISTS": an ALTER for a column that
                 // ReadCardInfos already has fails with "duplicate column name", which is passed
@@ -117,17 +116,17 @@ namespace SDK
                 sql = "alter table ReadCardInfos add " +
                "[LicenseCode] NVARCHAR(100);";
                 cmd.CommandText = sql;
-                try { int iLicenseCode = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
+                try { cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
                 sql = "alter table ReadCardInfos add " +
                    "[ReadPosSN] NVARCHAR(50);";
                 cmd.CommandText = sql;
-                try { int iReadPosSN = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
+                try { cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
                 sql = "alter table ReadCardInfos add " +
                    "[PSAMCardNo] NVARCHAR(50);";
                 cmd.CommandText = sql;
-                try { int iPSAMCardNo = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
+                try { cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
                   sql = "CREATE TABLE IF NOT EXISTS [DoorCardEvent] (" +
                     "[DoorCardEventID] [int]," +
@@ -160,10 +159,10 @@ namespace SDK
                 // DoorCardEventID is a plain int with no key or autoincrement. DoorCardEventInsert
                 // assigns its values as max + 1.
                 cmd.CommandText = sql;
-                int iDoorCardEvent = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return -1;
             }
@@ -229,17 +228,17 @@ namespace SDK
                         "[LicenseCode] NVARCHAR(100), " +
                         "[SDKVersion] NVARCHAR(20));";
                 cmd.CommandText = sql;
-                int iWorkCardList = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 // Adds the column that InsertReadCardInfo writes through @SDKVersion. That insert
                 // fails on a ReadCardInfos table without this column.
                 sql = "alter table ReadCardInfos add " +
                "[SDKVersion] NVARCHAR(20);";
                 cmd.CommandText = sql;
-                try { int iSDKVersion = cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
+                try { cmd.ExecuteNonQuery(); } catch (SQLiteException e) when (e.Message.Contains("duplicate column")) { }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return -1;
             }
@@ -817,7 +816,7 @@ namespace SDK
                 parameters[7].Value = model.PosID;
                 parameters[8].Value = model.SIMID;
                 parameters[9].Value = model.SubID;
-                DataSet ds = _helper.executeDataSetSql(strSql.ToString(), parameters);
+                DataSet ds = _helper.executeDataSetSql(strSql, parameters);
                 // Tables[0] is read only after the null check. An empty result yields 0, not -1.
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 { return ds.Tables[0].Rows.Count; }
@@ -973,23 +972,23 @@ namespace SDK
                 string strSql = "delete from ReadCardInfos where CreateTime<'" + strTime + "' and State=1";
                 cmd.Connection = cnn;
                 cmd.CommandText = strSql;
-                int iret1 = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 strSql = "delete from SDKLogInfo where CreateTime<'" + strTime + "' and State=1";
                 cmd.Connection = cnn;
                 cmd.CommandText = strSql;
-                int iret3 = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 strSql = "delete from LockCardList where CreateTime<'" + strTime + "' and State=1";
                 cmd.Connection = cnn;
                 cmd.CommandText = strSql;
-                int iret2 = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 // DC_WorkCardEvent has no CreateTime, so it ages by InsertTime.
                 strSql = "delete from DC_WorkCardEvent where InsertTime<'" + strTime + "' and State=1";
                 cmd.Connection = cnn;
                 cmd.CommandText = strSql;
-                int iret4 = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
             {

@@ -69,7 +69,7 @@ namespace SDK
         {
             GetHostInfo();
             //1、判断程序文件夹目录是否存在bj.txt文件
-            string fName = System.Windows.Forms.Application.StartupPath.ToString() + "\\bj.txt";
+            string fName = System.Windows.Forms.Application.StartupPath + "\\bj.txt";
             if (!File.Exists(fName))
             {
                 int ret = rCommond.CreateTb();
@@ -100,7 +100,7 @@ namespace SDK
 
 
             //1、判断程序文件夹目录是否存在bj.txt文件
-            string fName6 = System.Windows.Forms.Application.StartupPath.ToString() + "\\bj6.txt";
+            string fName6 = System.Windows.Forms.Application.StartupPath + "\\bj6.txt";
             if (!File.Exists(fName6))
             {
                 int ret = rCommond.CreateTbVersion6();
@@ -157,7 +157,7 @@ namespace SDK
         private void GetHostInfo()
         {
             string hostname = Dns.GetHostName();
-            IPAddress[] addressList = Dns.GetHostByName(Dns.GetHostName()).AddressList;
+            IPAddress[] addressList = Dns.GetHostByName(hostname).AddressList;
             for (int i = 0; i < addressList.Length; i++)
             {
                 IPstr += addressList[i].ToString() + "|";
@@ -165,8 +165,7 @@ namespace SDK
 
             try
             {
-                ManagementClass mc;
-                mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
                 ManagementObjectCollection moc = mc.GetInstances();
                 foreach (ManagementObject mo in moc)
                 {
@@ -544,7 +543,7 @@ namespace SDK
                                 foreach (DataRow dr_2 in doorcardevent.Tables[0].Rows)
                                 {
                                     int DoorCardEventID = int.Parse(dr_2["DoorCardEventID"].ToString());
-                                    int ret = rCommond.UpdateDoorCardEvent(DoorCardEventID, 2);
+                                    rCommond.UpdateDoorCardEvent(DoorCardEventID, 2);
 
                                 }
 
@@ -809,7 +808,6 @@ namespace SDK
         /// </summary>
         private void ListenPort()
         {
-            string strCatchMsg = "";
             int result;
             while (true)
             {
@@ -817,16 +815,13 @@ namespace SDK
                 {
 
                     //必须建立监听线程，否则阻塞UI线程，等待连接时程序假死                 
-                    strCatchMsg = "";
                     listener_server.Start();//开始监听                  
-                    string strMsg = "service start successfully." + '\n';
                     string strReciveMsg = "";
                     Socket socket = listener_server.AcceptSocket();//接受套接字请求
                     while (true)
                     {
                         try
                         {
-                            byte[] buffer = new byte[1024];
                             byte[] recBytes = new byte[8192];
 
                             result = socket.Receive(recBytes);
@@ -849,7 +844,6 @@ namespace SDK
                                 {
                                     //5、将故障解析后的域存储在内存数据集中，解析成功后加锁处理，通过故障处理方法完成具体处理
                                     
-                                    strCatchMsg = strs;
                                     bool lockTaken = false;
                                     
                                     try
@@ -861,7 +855,6 @@ namespace SDK
                                     {
                                         if (lockTaken) Monitor.Exit(lockReader);
                                     }
-                                    string msg = "接收到的数据:" + strs;
                                     //判断解密是否为空
                                     if (strReciveMsg == "" || strReciveMsg == null)
                                     {
@@ -963,14 +956,12 @@ namespace SDK
                         {
                             string strWorkSN = arrayRecive[2];
                             int intWorkChan = Int32.Parse(arrayRecive[3]);
-                            string strDevPassword = "";
                             if (arrayRecive[1] != "2")//下载名单
                             {
                                 string strDate = "";
                                 string strCmdType = "804";
                                 int intSubID = Int32.Parse(arrayRecive[1]);
                                 int intAccessMode = Int32.Parse(arrayRecive[4]);
-                                List<WorkCardCommand.sList> array = new List<WorkCardCommand.sList>();
                                 int rst = 0;
                                 string strlist = arrayRecive[5].Replace(',', '|');
                                 DateTime dt = System.DateTime.Now.ToLocalTime();
@@ -1294,13 +1285,12 @@ namespace SDK
                                                 readCardInfo.SDKVersion = Common.SDKVersion;
                                                 if (isPno == 1)
                                                 {
-                                                    STUDorTEARCHER_ID = "";
                                                     STUD_NAME = ""; STUDorTEARCHER_ID = ""; ID = ""; IDTYPE = "";
                                                     SCH_ID = ""; SCH_NAME = ""; BIRTHDATE = ""; GENDER = "";
                                                     ETH = "";NATION = "";STAGE = "";G_NAME = "";
                                                     G_TYPE = ""; G_TEL = ""; ISSUE_SN = "";ISSUE_DATETIME = "";
                                                     //调用SDK中的锁卡方法进行锁卡
-                                                    int xx = MGTReadCardCommandM.MGT_SSCRD_Card_Block(Reader);
+                                                    MGTReadCardCommandM.MGT_SSCRD_Card_Block(Reader);
                                                     int ret = rCommond.InsertLockCardInfo(readCardInfo);
                                                     if (ret == 1)
                                                     {
@@ -1363,7 +1353,7 @@ namespace SDK
         {
             try
             {
-                int port = Convert.ToInt32(ConfigurationManager.AppSettings["Port_SDKWorkSite"]); ;//开放端口号
+                int port = Convert.ToInt32(ConfigurationManager.AppSettings["Port_SDKWorkSite"]);//开放端口号
 
                 WorkCardCommand.callbackStatus = new WorkCardCommand.StatusCB(WorkCardCommand.FunStatusCB);
                 WorkCardCommand.callbackActive = new WorkCardCommand.AliveCB(WorkCardCommand.FunAliveCB);
@@ -1371,7 +1361,7 @@ namespace SDK
                 WorkCardCommand.callbackPlayRecord = new WorkCardCommand.PlayRecordCB(WorkCardCommand.FunPlayRecordCB);
                 WorkCardCommand.callbackActivePINCB = new WorkCardCommand.ActivePINCB(WorkCardCommand.FunActivePINCB);
                 WorkCardCommand.callbackOIReqcb = new WorkCardCommand.OIReqCB(WorkCardCommand.FunOIReqCB);
-                int rst = WorkCardCommand.ConCR_Initial(port, WorkCardCommand.callbackStatus, WorkCardCommand.callbackActive, WorkCardCommand.callbackCheckTime, WorkCardCommand.callbackPlayRecord, WorkCardCommand.callbackActivePINCB, null);
+                WorkCardCommand.ConCR_Initial(port, WorkCardCommand.callbackStatus, WorkCardCommand.callbackActive, WorkCardCommand.callbackCheckTime, WorkCardCommand.callbackPlayRecord, WorkCardCommand.callbackActivePINCB, null);
                 common.WriteLog("考勤初始化成功");
             }
             catch (System.Exception ex)
@@ -1465,7 +1455,7 @@ namespace SDK
                 {
                     if (lockTaken) Monitor.Exit(lockReader);
                 }
-                Thread.Sleep(10000* 1);
+                Thread.Sleep(10000);
             }
         }
         /// <summary>
@@ -1484,7 +1474,7 @@ namespace SDK
                         int re = MGTReadCardCommandM.MGT_SSCRD_Check_Reader(Reader);
                         if (re != 0)
                         {
-                            int cc1 = MGTReadCardCommandM.MGT_SSCRD_Close(Reader);
+                            MGTReadCardCommandM.MGT_SSCRD_Close(Reader);
                             MGTReadCardCommandM.MGT_SSCRD_Deinit(Reader);
                             lst.RemoveAt(i);
                             common.WriteLog("去掉无效读卡器:" + Reader.ToString());
@@ -1509,7 +1499,7 @@ namespace SDK
             {
                 foreach (IntPtr ip in lst)
                 {
-                    int m2 = MGTReadCardCommandM.MGT_SSCRD_Close(ip);
+                    MGTReadCardCommandM.MGT_SSCRD_Close(ip);
                     MGTReadCardCommandM.MGT_SSCRD_Deinit(ip);
                 }
             }
@@ -1596,8 +1586,8 @@ namespace SDK
                 str = src.Substring(0, 6).Substring(2);
                 src = src.Substring(6);
                 byte[] bytes = new byte[2];
-                bytes[1] = byte.Parse(int.Parse(str.Substring(0, 2), System.Globalization.NumberStyles.HexNumber).ToString());
-                bytes[0] = byte.Parse(int.Parse(str.Substring(2, 2), System.Globalization.NumberStyles.HexNumber).ToString());
+                bytes[1] = byte.Parse(str.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+                bytes[0] = byte.Parse(str.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
                 dst += Encoding.Unicode.GetString(bytes);
             }
             return dst;

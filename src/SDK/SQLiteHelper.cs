@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Data.SQLite;
-using System.Data.SqlClient;
 using System.Data.OleDb;
 
 
@@ -16,7 +15,6 @@ namespace SDK
     public class SQLiteHelper
     {
         Common common = new Common();
-        string strConnectionString = "";
         /// <summary>
         /// 连接可写数据库
         /// </summary>
@@ -27,7 +25,7 @@ namespace SDK
             {
                 // The database file sits next to the executable, so moving the executable also
                 // moves the database it reads.
-                string path = Application.StartupPath.ToString() + "\\SDKDB.db";
+                string path = Application.StartupPath + "\\SDKDB.db";
                 SQLiteConnection con = new SQLiteConnection();
                 //配置连接参数(windows平台明文方式)
                 var builder = new SQLiteConnectionStringBuilder();

@@ -349,7 +349,6 @@ namespace SDK
             try
             {
                 JSONHelper jsonhelper2 = new JSONHelper();//eventlst的json对象
-                SDK.DataCenter.DataInterCenterSoapClient ws = new SDK.DataCenter.DataInterCenterSoapClient();
 
                 c.WriteLog("考勤交易记录处理函数,交易数：" + iEventCnt.ToString());
                 if (pPlayRec != "")
@@ -365,16 +364,16 @@ namespace SDK
                         jsonhelper2.AddItem("XJH", "");
                         jsonhelper2.AddItem("XJZH", "");
                         jsonhelper2.AddItem("XM", "");
-                        jsonhelper2.AddItem("PhyCardNo", data[3].ToString());
-                        jsonhelper2.AddItem("EventType", data[2].ToString());
-                        string evettime = data[4].ToString();
+                        jsonhelper2.AddItem("PhyCardNo", data[3]);
+                        jsonhelper2.AddItem("EventType", data[2]);
+                        string evettime = data[4];
                         string resulttime = evettime.Substring(0, 4) + "-" + evettime.Substring(4, 2) + "-" + evettime.Substring(6, 2) + " " + evettime.Substring(8, 2) + ":" + evettime.Substring(10, 2) + ":" + evettime.Substring(12, 2);
                         jsonhelper2.AddItem("EventTime", resulttime);
                         jsonhelper2.AddItem("XXMC", "");
                         jsonhelper2.AddItem("XJDM", "");
                         jsonhelper2.AddItem("XD", "");
-                        jsonhelper2.AddItem("PosID", data[0].ToString());
-                        jsonhelper2.AddItem("SIMID", data[1].ToString());
+                        jsonhelper2.AddItem("PosID", data[0]);
+                        jsonhelper2.AddItem("SIMID", data[1]);
                         jsonhelper2.ItemOk();
                     }
                 }
@@ -395,7 +394,6 @@ namespace SDK
             ReadCardCommon read = new ReadCardCommon();
             try
             {
-                DataInterCenterSoapClient ws = new SDK.DataCenter.DataInterCenterSoapClient();
                 c.WriteLog("考勤交易记录处理函数,交易数：" + iEventCnt.ToString());
                 Console.WriteLine("now时间：" + DateTime.Now.ToLocalTime()+ "|eventLst:" + pPlayRec);
                 if (pPlayRec != "")
@@ -413,18 +411,18 @@ namespace SDK
 
                             string[] data = Events[i].Split(',');
                             detail.State = 0;
-                            detail.PosID = data[0].ToString();
-                            detail.SIMID = data[1].ToString();
-                            detail.SubID = data[2].ToString();
-                            detail.EventType = int.Parse(data[3].ToString());
-                            detail.PhyCardNo = data[4].ToString();
-                            string evettime = data[5].ToString();
+                            detail.PosID = data[0];
+                            detail.SIMID = data[1];
+                            detail.SubID = data[2];
+                            detail.EventType = int.Parse(data[3]);
+                            detail.PhyCardNo = data[4];
+                            string evettime = data[5];
                             string resulttime = evettime.Substring(0, 4) + "-" + evettime.Substring(4, 2) + "-" + evettime.Substring(6, 2) + " " + evettime.Substring(8, 2) + ":" + evettime.Substring(10, 2) + ":" + evettime.Substring(12, 2);
                             detail.EventTime = Convert.ToDateTime(resulttime);
-                            string XJH = data[6].ToString();
-                            int WorkType = Convert.ToInt32(data[7].ToString());
+                            string XJH = data[6];
+                            int WorkType = Convert.ToInt32(data[7]);
                             detail.WorkType = WorkType.ToString();
-                            int ReadCardMode = int.Parse(data[8].ToString());
+                            int ReadCardMode = int.Parse(data[8]);
                             detail.ReadCardMode = ReadCardMode.ToString();
                             if (ReadCardMode != 0) //物理证件
                             {
@@ -628,10 +626,10 @@ namespace SDK
                                 detail.JHRDH = "";
                             }
 
-                            detail.CVER = data[9].ToString();
-                            detail.CITYID = data[10].ToString();
-                            detail.CISSSN = data[11].ToString();
-                            detail.CTYPE = data[12].ToString();
+                            detail.CVER = data[9];
+                            detail.CITYID = data[10];
+                            detail.CISSSN = data[11];
+                            detail.CTYPE = data[12];
                             detail.PlaceCode = "";
                             detail.PlaceName = "";
                             detail.LicenseCode = Common.LicenceCode;
@@ -683,7 +681,7 @@ namespace SDK
                             byte[] buffer = System.Text.Encoding.GetEncoding("GB2312").GetBytes(udpData);
                             using (UdpClient client = new UdpClient(ConfigurationManager.AppSettings["UDPIP_Work"], Convert.ToInt32(ConfigurationManager.AppSettings["UDPPort_Work"])))//每条记录一个，发完即关
                             {
-                                int num = client.Send(buffer, buffer.Length);
+                                client.Send(buffer, buffer.Length);
                             }
                             c.WriteLog("考勤数据已成功返回给第三方");
                         }
@@ -710,11 +708,10 @@ namespace SDK
             for (int i = 0; i < length; i++)
             {
                 byte b = bytes[i];
-                buf[index++] = hexDigits[(int)(((uint)b) >> 4) & 0x0f];
+                buf[index++] = hexDigits[(b >> 4) & 0x0f];
                 buf[index++] = hexDigits[b & 0x0f];
             }
-            String hexString = new String(buf);
-            return hexString;
+            return new String(buf);
         }
         #endregion
 
@@ -736,12 +733,10 @@ namespace SDK
                 {
                     Console.WriteLine("激活pin码，sDeviceID=" + sDeviceID + ",sPointID=" + sPointID + ",sActivePINID=" + sActivePINID + ",nActivePINLevel=" + nActivePINLevel);
                     nActivePINLevel = int.Parse(resultjson[1]);
-                    string pin = resultjson[0].ToString();
-                    IntPtr ptrStr = Marshal.StringToHGlobalAnsi(pin);
+                    string pin = resultjson[0];
 
                     byte[] b = System.Text.Encoding.Default.GetBytes(pin);
                     Marshal.Copy(b, 0, sActivePINID, b.Length);
-                    Marshal.FreeHGlobal(ptrStr);
                     c.WriteLog("成功调用接口获得Sam卡激活PinCode和激活级别");
                 }
 
