@@ -10,7 +10,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// The class-board service as the program hosts it, through a plain WCF client (issues 7 and 8).
+    /// The class-board service as the program hosts it, through a plain WCF client.
     /// </summary>
     [Collection("program")]
     public class ClassBoardTests

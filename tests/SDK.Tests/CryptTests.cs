@@ -6,7 +6,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// DESCryptHelper, with RSA key pairs made here (issue 3).
+    /// DESCryptHelper, with RSA key pairs made here.
     /// </summary>
     public class CryptTests
     {

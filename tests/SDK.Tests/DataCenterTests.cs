@@ -7,7 +7,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// What goes to and comes from the data center replacement (issues 6 and 8).
+    /// What goes to and comes from the data center replacement.
     /// </summary>
     [Collection("program")]
     public class DataCenterTests

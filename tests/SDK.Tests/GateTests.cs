@@ -12,7 +12,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// Attendance gates through the gate driver's stand-in (issues 5 and 8).
+    /// Attendance gates through the gate driver's stand-in.
     /// </summary>
     [Collection("program")]
     public class GateTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// TCP command 5001 through the card-reader drivers' stand-in (issue 4).
+    /// TCP command 5001 through the card-reader drivers' stand-in.
     /// </summary>
     [Collection("program")]
     public class ReaderTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace SDK.Tests
 {
     /// <summary>
-    /// The start behind the licence and the local store (issue 2).
+    /// The start behind the licence and the local store.
     /// </summary>
     [Collection("program")]
     public class StoreTests
